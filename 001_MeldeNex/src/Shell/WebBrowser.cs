@@ -1,0 +1,32 @@
+using System;
+using System.Threading;
+using System.Diagnostics;
+
+namespace MeldeNex.Shell
+{
+	class WebBrowser
+	{
+		private string m_strUrl; 
+		private WebBrowser(string strUrl)
+		{
+			m_strUrl = strUrl;
+			Thread t = new Thread(new ThreadStart(this.ShowUrl));
+			t.TrySetApartmentState(ApartmentState.STA);
+			t.Start();
+		}
+
+		public static void ShowUrl(Uri uriUrl)
+		{
+			new WebBrowser(uriUrl.AbsoluteUri);
+		}
+
+		protected void ShowUrl()
+		{
+			Process p = new Process();
+			p.StartInfo = new ProcessStartInfo(m_strUrl);
+			p.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
+			p.StartInfo.UseShellExecute = true;
+			p.Start();
+		}
+	}
+}

@@ -1,0 +1,45 @@
+using System;
+using System.Threading;
+using System.Diagnostics;
+
+namespace MeldeNex.Shell
+{
+	internal class WebBrowser
+	{
+		#region Member variables
+
+		private string m_strUrl;
+
+		#endregion
+
+		/// <summary>
+		/// Each instance starts its own STA thread, so the caller returns before the shell opens
+		/// the URL.
+		/// </summary>
+		private WebBrowser(string strUrl)
+		{
+			m_strUrl = strUrl;
+
+			Thread Worker = new Thread(ShowUrl);
+			Worker.TrySetApartmentState(ApartmentState.STA);
+			Worker.Start();
+		}
+
+		public static void ShowUrl(Uri uriUrl)
+		{
+			WebBrowser Browser = new WebBrowser(uriUrl.AbsoluteUri);
+		}
+
+		protected void ShowUrl()
+		{
+			Process pHtmlHelp = new Process();
+			ProcessStartInfo siHelp = new ProcessStartInfo(m_strUrl);
+			siHelp.WindowStyle = ProcessWindowStyle.Normal;
+			// The shell opens the URL with its default handler instead of treating it as an
+			// executable path.
+			siHelp.UseShellExecute = true;
+			pHtmlHelp.StartInfo = siHelp;
+			pHtmlHelp.Start();
+		}
+}
+}
