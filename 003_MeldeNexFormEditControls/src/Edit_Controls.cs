@@ -162,6 +162,26 @@ namespace MeldeNex.Form.EditControls
       /// "pi", "e", "pi/2", "2pi"
       /// </summary>
       AllowConstants        = 1 << 6, 
+
+      /// <summary>
+      /// "+2.3e10" with white space around it, as System.Globalization.NumberStyles.Float
+      /// </summary>
+      Float              = 1 << 7,
+
+      /// <summary>
+      /// "+2", "-2"
+      /// </summary>
+      AllowLeadingSign   = 1 << 8,
+
+      /// <summary>
+      /// " 2"
+      /// </summary>
+      AllowLeadingWhite  = 1 << 9,
+
+      /// <summary>
+      /// "2 "
+      /// </summary>
+      AllowTrailingWhite = 1 << 10,
     }
     
     /// <summary>
@@ -340,6 +360,18 @@ namespace MeldeNex.Form.EditControls
         
       if( (s & NumberStyles.AllowDecimalPoint) == NumberStyles.AllowDecimalPoint )
         stls |= System.Globalization.NumberStyles.AllowDecimalPoint;
+
+      if( (s & NumberStyles.Float) == NumberStyles.Float )
+        stls |= System.Globalization.NumberStyles.Float;
+
+      if( (s & NumberStyles.AllowLeadingSign) == NumberStyles.AllowLeadingSign )
+        stls |= System.Globalization.NumberStyles.AllowLeadingSign;
+
+      if( (s & NumberStyles.AllowLeadingWhite) == NumberStyles.AllowLeadingWhite )
+        stls |= System.Globalization.NumberStyles.AllowLeadingWhite;
+
+      if( (s & NumberStyles.AllowTrailingWhite) == NumberStyles.AllowTrailingWhite )
+        stls |= System.Globalization.NumberStyles.AllowTrailingWhite;
         
       return stls;
     }
