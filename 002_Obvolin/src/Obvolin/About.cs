@@ -186,7 +186,7 @@ namespace Obvolin
 		{
 			// The thank-you note appears only when the prompt reports success. The controls are
 			// refreshed either way.
-			if (RegistrationManager.PromptForRegistration())
+			if (RegistrationManager.PromptForRegistration(11))
 			{
 				this.lblThankyou.Visible=true;
 			}

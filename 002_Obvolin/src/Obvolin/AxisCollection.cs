@@ -5,7 +5,6 @@ using System.Collections;
 using System.Windows.Forms;
 using Obvolin.Tracing;
 using Obvolin.Tracing.Axis;
-using Obvolin.Containment;
 using System.ComponentModel;
 
 /// <summary>

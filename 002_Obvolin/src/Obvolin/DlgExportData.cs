@@ -248,7 +248,7 @@ namespace Obvolin
 
                         // If any of the axes are using a log scale, will not linearly
                         // interpolate between points. Just get the closest sample over.
-                        if (cSeries.PrimaryAxis.Scale != Obvolin.Tracing.Axis.AxisProperties.EScale.Linear)
+                        if (cSeries.PrimaryAxis.Scale != AxisProperties.EScale.Linear)
                         {
                             bXLog = true;
                         }

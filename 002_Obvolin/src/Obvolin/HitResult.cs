@@ -1,8 +1,6 @@
 using System.Windows.Forms;
 using Obvolin.Tracing;
 using Obvolin.Tracing.Axis;
-using Obvolin.Containment;
-using Obvolin.Serialization;
 
 namespace Obvolin
 {

@@ -2,7 +2,6 @@ namespace Obvolin
 {
 using System.Windows.Forms;
 using Obvolin.Tracing;
-using Obvolin.Containment;
 
 	/// <summary>
 	/// Pairs a series with a payload set by the caller; the series is fixed, the payload can be

@@ -7,6 +7,11 @@ using MeldeNex.Editor.Helpers;
 namespace Obvolin
 {
 	/// <summary>
+	/// Called back after the user registers from the reminder.
+	/// </summary>
+	internal delegate void e();
+
+	/// <summary>
 	/// Trial reminder and registration prompt.
 	/// </summary>
 	public class frmRemind : System.Windows.Forms.Form

@@ -5,6 +5,8 @@ using System.Windows.Forms;
 
 namespace MeldeNex.Shell
 {
+	using Form = System.Windows.Forms.Form;
+
 	/// <summary>
 	/// Implements a mechanism for starting an executable or application.
 	/// </summary>

@@ -5,9 +5,7 @@ namespace Obvolin.Tracing.BezierCurve
 	using System.Windows.Forms;
 	using System.Drawing.Drawing2D;
 
-	using EditControls.IController;
 
-	using Obvolin.Commands;
 	using Obvolin.Tracing.GeneralEditor;
 	using Obvolin.Actions;
 

@@ -2,7 +2,6 @@ namespace Obvolin.Tracing.BezierCurve
 {
 	using System.Windows.Forms;
 	using Obvolin;
-	using Obvolin.Properties;
 
 	/// <summary>
 	/// Describes what part of a Bezier curve series was hit by the cursor.

@@ -3,7 +3,6 @@ using System.Xml;
 using System.Drawing;
 using Obvolin.Parsing;
 using Obvolin.Exceptions;
-using Obvolin.Rendering;
 
 namespace Obvolin.Tracing.BezierCurve
 {

@@ -4,7 +4,6 @@ using System.Drawing;
 using Obvolin.Parsing;
 using Obvolin.Exceptions;
 using Obvolin.Tracing;
-using Obvolin.Rendering;
 
 namespace Obvolin.Tracing.BezierCurve
 {

@@ -179,7 +179,7 @@ namespace Obvolin.Tracing.ScatterSeries {
 			SizeF szfMarker = Metrics.MarkerSizeDisplay;
 			PointF[] afPoints = new PointF[1];
 
-			bool bSelected = ( Selection != ESelectionState.NotSelected );
+			bool bSelected = ( Selection != ESelection.NotSelected );
 
 			using( Pen penStroke = new Pen( Colour, 0f ) ) {
 				using( Brush brFill = new SolidBrush( Colour ) ) {
