@@ -72,23 +72,41 @@ namespace Obvolin
 			InitializeViewCommands();
 			InitializeAxisCommands();
 			InitializeSeriesCommands();
+			InitializeExportCommands();
 			InitializeHelpCommands();
+			InitializeRegistrationCommands();
+			InitializeFeedbackCommands();
+			InitializeUpdateCommands();
 
 			ShowStartPage();
 			if (args != null && args.Length > 0)
 				OpenDocument(args[0]);
 		}
 
+		// Each group of commands adds its menu items and controls in its own file
 		partial void InitializeEditCommands();
 		partial void InitializeViewCommands();
 		partial void InitializeAxisCommands();
 		partial void InitializeSeriesCommands();
+		partial void InitializeExportCommands();
 		partial void InitializeHelpCommands();
-		/// <summary>Brings the document-dependent controls in step after a document opens or closes.</summary>
-		partial void OnDocumentChanged();
-		partial void OnSeriesPropertiesChanged();
-		partial void OnModeChanged();
-		partial void OnGraphRefreshed();
+		partial void InitializeRegistrationCommands();
+		partial void InitializeFeedbackCommands();
+		partial void InitializeUpdateCommands();
+
+		/// <summary>A document was opened or closed: the controls that show it come in step.</summary>
+		private event EventHandler DocumentChanged;
+		/// <summary>The selected series or their properties changed.</summary>
+		private event EventHandler SeriesPropertiesChanged;
+		private event EventHandler ModeChanged;
+		/// <summary>The drawing was invalidated.</summary>
+		private event EventHandler GraphRefreshed;
+
+		private void Raise(EventHandler Event)
+		{
+			if (Event != null)
+				Event(this, EventArgs.Empty);
+		}
 
 		private void InitializeComponent()
 		{
@@ -319,7 +337,7 @@ namespace Obvolin
 			m_UndoManager.ClearUndoAndRedo();
 			m_bDirty = false;
 			UpdateTitle();
-			OnDocumentChanged();
+			Raise(DocumentChanged);
 			RefreshGraph();
 		}
 
@@ -442,7 +460,7 @@ namespace Obvolin
 			m_UndoManager.ClearUndoAndRedo();
 			SetMode(EMode.Edit);
 			UpdateTitle();
-			OnDocumentChanged();
+			Raise(DocumentChanged);
 		}
 
 		private void OnClosing(object sender, System.ComponentModel.CancelEventArgs e)
@@ -535,7 +553,7 @@ namespace Obvolin
 
 		public void UpdateSeriesProperties()
 		{
-			OnSeriesPropertiesChanged();
+			Raise(SeriesPropertiesChanged);
 		}
 
 		public void RefreshSeriesNames()
@@ -549,7 +567,7 @@ namespace Obvolin
 		public void RefreshGraph()
 		{
 			pbDisplay.Invalidate();
-			OnGraphRefreshed();
+			Raise(GraphRefreshed);
 		}
 
 		public void SetCursor(Cursor NewCursor)
@@ -566,7 +584,7 @@ namespace Obvolin
 		{
 			m_Mode = NewMode;
 			SetCursor(null);
-			OnModeChanged();
+			Raise(ModeChanged);
 			RefreshGraph();
 		}
 
