@@ -425,6 +425,7 @@ namespace Obvolin
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Export Data";
             this.Activated += new System.EventHandler(this.OnFormActivated);
+            this.Shown += new System.EventHandler(this.OnFormActivated);
             this.groupBox1.ResumeLayout(false);
             this.groupBox2.ResumeLayout(false);
             this.groupBox3.ResumeLayout(false);

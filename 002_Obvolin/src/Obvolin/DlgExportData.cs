@@ -380,8 +380,8 @@ namespace Obvolin
 
 		/// <summary>
 		/// Control.Visible reads false until the form is shown, so the constructor's UpdateControls
-		/// skips the filename check. Running it again on activation applies that check once the
-		/// dialog is on screen.
+		/// skips the filename check. Running it again when the dialog is shown (Mono without a window
+		/// manager raises no Activated) and on activation applies that check once it is on screen.
 		/// </summary>
 		private void OnFormActivated(object sender, System.EventArgs e)
 		{
