@@ -29,7 +29,7 @@ namespace Obvolin
 		private MenuItem mnuAxis;
 		private MenuItem mnuSeries;
 		private MenuItem mnuHelp;
-		private MenuItem mnuFileClose;
+		internal MenuItem mnuFileClose;
 		private MenuItem mnuFileSave;
 		private MenuItem mnuFileSaveAs;
 		private MenuItem mnuFileRecent;
@@ -42,15 +42,15 @@ namespace Obvolin
 
 		private UIObjectManager m_UIObjects;
 		private UndoManager m_UndoManager;
-		private MRUManager.MRUManager m_RecentFiles;
+		internal MRUManager.MRUManager m_RecentFiles;
 		private DisplayOptions m_DisplayOptions;
 		private StartupPanel m_StartupPanel;
 		private bool m_bRecentlyRegistered;
 
 		// The open document; m_Image is null while the start page shows
-		private Image m_Image;
-		private ImageMetrics m_Metrics;
-		private AxisManager m_Axes;
+		internal Image m_Image;
+		internal ImageMetrics m_Metrics;
+		internal AxisManager m_Axes;
 		private SeriesManager m_Series;
 		private ExportInfo m_ExportInfo;
 		private string m_strFilename;
@@ -185,7 +185,7 @@ namespace Obvolin
 			pbDisplay.Invalidate();
 		}
 
-		private bool IsDocumentOpen
+		internal bool IsDocumentOpen
 		{
 			get { return m_Image != null; }
 		}
