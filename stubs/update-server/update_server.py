@@ -6,15 +6,17 @@
 #                                 the change note --changes; its download URL and its
 #                                 Application_XML_File_URL point back at this server
 #                                 (a query such as ?NoTrack=1 is accepted and logged)
-#   GET /dl/<installer file name> the bytes of --installer, with Content-Length
+#   GET /dl/<installer file name> the bytes of --installer, with Content-Length, sent at up to
+#                                 --rate KB per second like a slow line (0: as fast as it goes)
 # Anything else gets 404. Every request is written to stdout.
 #
 #   python3 stubs/update-server/update_server.py --installer FILE [--port 8765]
-#           [--version 2.1.0] [--changes "text"]
+#           [--version 2.1.0] [--changes "text"] [--rate KB/s]
 
 import argparse
 import os
 import sys
+import time
 import xml.etree.ElementTree as ET
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import urlsplit
@@ -48,6 +50,7 @@ def main():
 	parser.add_argument("--version", default="2.1.0", help="version announced in the PAD file")
 	parser.add_argument("--changes", default="Faster tracing; axis export fixed.",
 		help="Program_Change_Info of the announced version")
+	parser.add_argument("--rate", type=int, default=0, help="download speed in KB per second (0: unlimited)")
 	args = parser.parse_args()
 
 	installer = os.path.abspath(args.installer)
@@ -62,16 +65,24 @@ def main():
 				self.send_body(pad, "text/xml; charset=utf-8")
 			elif path == "/dl/" + installer_name:
 				with open(installer, "rb") as f:
-					self.send_body(f.read(), "application/octet-stream")
+					self.send_body(f.read(), "application/octet-stream", args.rate)
 			else:
 				self.send_error(404)
 
-		def send_body(self, body, content_type):
+		def send_body(self, body, content_type, rate=0):
 			self.send_response(200)
 			self.send_header("Content-Type", content_type)
 			self.send_header("Content-Length", str(len(body)))
 			self.end_headers()
-			self.wfile.write(body)
+			if rate <= 0:
+				self.wfile.write(body)
+				return
+			# A tenth of the rate every tenth of a second
+			chunk = max(1, rate * 1024 // 10)
+			for start in range(0, len(body), chunk):
+				self.wfile.write(body[start:start + chunk])
+				self.wfile.flush()
+				time.sleep(0.1)
 
 		def log_message(self, fmt, *log_args):
 			sys.stdout.write("%s %s\n" % (self.address_string(), fmt % log_args))

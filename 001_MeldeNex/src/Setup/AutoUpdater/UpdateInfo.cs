@@ -58,7 +58,7 @@ namespace MeldeNex.Setup.AutoUpdater
 		{
 			if(keyBase==null) throw new ArgumentNullException("keyBase");
 
-			RegistryKey keyCR=keyBase.CreateSubKey("Update");
+			RegistryKey keyCR=keyBase.CreateSubKey("Components");
 			using(keyCR)
 			{
 				keyCR.SetValue("Next",m_dtNextUpdate.ToFileTimeUtc());

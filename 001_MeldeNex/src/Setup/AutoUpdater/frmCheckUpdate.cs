@@ -82,6 +82,9 @@ namespace MeldeNex.Setup.AutoUpdater
 		private void Init(string strAppName, string strCurrentVersion, UpdateInfo Info, string strAppPath, string strPadFilename)
 		{
 			this.InitializeComponent();
+			// The check below may finish before the dialog shows; its result is handed over by Invoke,
+			// which needs the window handle.
+			this.CreateHandle();
 			m_UpdateAvailable  = new UpdateAvailableDelegate(this.OnUpdateAvailable);
 
 			this.m_strAppName = strAppName;

@@ -21,21 +21,21 @@ namespace MeldeNex.Setup.AutoUpdater
 			bttnLater = new Button();
 
 			lblMessage.Location = new Point(12, 12);
-			lblMessage.Size = new Size(360, 60);
+			lblMessage.Size = new Size(360, 76);
 			lblMessage.Text = string.Format("The update has been downloaded to\n'{0}'.\n\nInstall it now? The program will close and the update will be installed.", strDownloadedFile);
 
 			bttnInstall.Text = "Install Now";
 			bttnInstall.DialogResult = DialogResult.OK;
-			bttnInstall.Location = new Point(196, 84);
+			bttnInstall.Location = new Point(196, 100);
 			bttnInstall.Size = new Size(85, 23);
 
 			bttnLater.Text = "Install Later";
 			bttnLater.DialogResult = DialogResult.Cancel;
-			bttnLater.Location = new Point(287, 84);
+			bttnLater.Location = new Point(287, 100);
 			bttnLater.Size = new Size(85, 23);
 
 			this.Text = "Install Update";
-			this.ClientSize = new Size(384, 119);
+			this.ClientSize = new Size(384, 135);
 			this.FormBorderStyle = FormBorderStyle.FixedDialog;
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
