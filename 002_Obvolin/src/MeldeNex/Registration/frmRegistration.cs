@@ -78,11 +78,6 @@ namespace MeldeNex.Registration
 
 		private void OnOK(object sender, EventArgs e)
 		{
-			if (UserName.Trim().Length == 0)
-			{
-				MessageBox.Show(this, "Please enter your name.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-				return;
-			}
 			if (!RV.IsValidCode(SerialNumber, m_nCode))
 			{
 				MessageBox.Show(this, "The license code is not valid.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
