@@ -486,7 +486,7 @@ namespace Obvolin
 			if (m_Metrics != null)
 			{
 				e.Graphics.Clear(pbDisplay.BackColor);
-				e.Graphics.DrawImage(m_Image, m_Metrics.GetTargetWindow(), m_Metrics.CurrentView, GraphicsUnit.Pixel);
+				e.Graphics.DrawImage(m_Image, (RectangleF)pbDisplay.ClientRectangle, m_Metrics.CurrentView, GraphicsUnit.Pixel);
 			}
 			else
 				m_StartupPanel.Paint(e.Graphics);
