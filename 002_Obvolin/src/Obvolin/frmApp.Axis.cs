@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -94,7 +96,7 @@ namespace Obvolin
 			mnuParent.MenuItems.Clear();
 			if (!IsDocumentOpen)
 				return;
-			foreach (Axis ax in Axes != null ? (System.Collections.IEnumerable)Axes : AllAxes())
+			foreach (Axis ax in Axes != null ? (IEnumerable)Axes : AllAxes())
 			{
 				MenuItem mnuItem = new MenuItem(AxisMenuText(ax), new AxisMenuHandler(Command, ax).OnClick);
 				mnuItem.RadioCheck = Checked != null;
@@ -109,9 +111,9 @@ namespace Obvolin
 			return string.Format("{0} ({1})", ax.Label, ax.TypeDescription);
 		}
 
-		private System.Collections.Generic.List<Axis> AllAxes()
+		private List<Axis> AllAxes()
 		{
-			System.Collections.Generic.List<Axis> Axes = new System.Collections.Generic.List<Axis>();
+			List<Axis> Axes = new List<Axis>();
 			foreach (Axis ax in m_Axes.PrimaryAxes)
 				Axes.Add(ax);
 			foreach (Axis ax in m_Axes.SecondaryAxes)
