@@ -53,7 +53,7 @@ namespace Obvolin.Tracing
 				}
 				else
 				{
-					throw new	ApplicationException("No Y axis available. Please create an x-axis");
+					throw new	ApplicationException("No Y axis available. Please create a y-axis");
 				}
 			}
 			

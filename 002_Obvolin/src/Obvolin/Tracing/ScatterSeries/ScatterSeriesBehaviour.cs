@@ -77,10 +77,9 @@ namespace Obvolin.Tracing.ScatterSeries
 
         public bool OnMouseDown(MouseEventArgs e, ImageMetrics Metrics, ref System.Windows.Forms.Cursor NewCursor, IUIApplication UI)
         {
-            // If we are in add or delete mode and series are selected, we are deleting or adding
-            // an existing node and want to ignore this message as a result.
+            // Add and Delete act only on the selected series.
             if ( (UI.QueryMode() == EMode.Add || UI.QueryMode() == EMode.Delete) &&
-                m_Series.Selection != Series.ESelection.NotSelected) return false;
+                m_Series.Selection != Series.ESelection.Selected) return false;
 
 			PointF ptCursorLocation = Metrics.WindowToImage(e.X, e.Y);
             
@@ -181,10 +180,9 @@ namespace Obvolin.Tracing.ScatterSeries
 				return m_Editor.MouseMove(e, Metrics, ref NewCursor);
 			}
             
-            // If we are in add or remove mode, and series are selected, we are deleting or adding a node to an existing
-            // node and want to ignore this mouse message.
+            // Add and Delete act only on the selected series.
             if ( (UI.QueryMode() == EMode.Add || UI.QueryMode() == EMode.Delete) &&
-                m_Series.Selection != Series.ESelection.NotSelected) return false;
+                m_Series.Selection != Series.ESelection.Selected) return false;
 
 			PointF ptCursorLocation = Metrics.WindowToImage(e.X, e.Y);
             int nPoint = HitTest(ptCursorLocation, Metrics);
@@ -200,7 +198,7 @@ namespace Obvolin.Tracing.ScatterSeries
             
             // NewCursor is passed by reference and may already be set by another handler; the add
             // cursor only fills an unset one.
-            if (NewCursor == null && UI.QueryMode() == EMode.Add && m_Series.Selection == Series.ESelection.NotSelected)
+            if (NewCursor == null && UI.QueryMode() == EMode.Add && m_Series.Selection == Series.ESelection.Selected)
             {
                 // Show the cursor indicating we're in add mode
                 NewCursor = ObvolinCursors.ScatterAddMode;
