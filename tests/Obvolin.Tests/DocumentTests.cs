@@ -19,7 +19,8 @@ namespace Obvolin.Tests
 		{
 			Directory.CreateDirectory(m_strFolder);
 			m_App = new frmApp(new string[0]);
-			m_App.Show();
+			using (new Dialogs(null))
+				m_App.Show();
 		}
 
 		public void Dispose()

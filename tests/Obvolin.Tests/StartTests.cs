@@ -10,7 +10,8 @@ namespace Obvolin.Tests
 		{
 			using (frmApp App = new frmApp(new string[0]))
 			{
-				App.Show();
+				using (new Dialogs(null))
+					App.Show();
 				Application.DoEvents();
 				Assert.Equal("Obvolin", App.Text);
 				Assert.False(App.IsDocumentOpen);

@@ -150,7 +150,8 @@ namespace Obvolin.Tests
 			frmApp App = new frmApp(new string[0]);
 			bool bBefore = Field<DisplayOptions>(App, "m_DisplayOptions").ShowExtractedData;
 			Click(App, "mnuViewShowExtractedData");
-			App.Show();
+			using (new Dialogs(null))
+				App.Show();
 			App.Close();
 			frmApp Restarted = new frmApp(new string[0]);
 			try
@@ -160,7 +161,8 @@ namespace Obvolin.Tests
 			finally
 			{
 				Click(Restarted, "mnuViewShowExtractedData");
-				Restarted.Show();
+				using (new Dialogs(null))
+					Restarted.Show();
 				Restarted.Close();
 			}
 		}
