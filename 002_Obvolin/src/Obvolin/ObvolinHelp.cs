@@ -29,8 +29,9 @@ namespace Obvolin
 
 		public void ShowIndex()
 		{
-			System.Windows.Forms.Help.ShowHelpIndex(
-				m_HelpFormParent, m_strHelpPath);
+			// Mono's ShowHelpIndex does nothing, so the index is a topic page of its own.
+			System.Windows.Forms.Help.ShowHelp(
+				m_HelpFormParent, m_strHelpPath, "Index.htm");
 		}
 
 		public void ShowKeyword(string strKeyword)

@@ -33,7 +33,9 @@ namespace MeldeNex.Shell
 		protected void ShowUrl()
 		{
 			Process pHtmlHelp = new Process();
-			ProcessStartInfo siHelp = new ProcessStartInfo(m_strUrl);
+			// Mono's shell execute stops when the URL is not itself a program and never reaches its
+			// xdg-open fallback, so on Unix the URL goes to xdg-open, the desktop's default handler.
+			ProcessStartInfo siHelp = Environment.OSVersion.Platform == PlatformID.Unix ? new ProcessStartInfo("xdg-open", "\"" + m_strUrl + "\"") : new ProcessStartInfo(m_strUrl);
 			siHelp.WindowStyle = ProcessWindowStyle.Normal;
 			// The shell opens the URL with its default handler instead of treating it as an
 			// executable path.
