@@ -23,7 +23,8 @@ namespace MeldeNex.Shell
 		protected void ShowUrl()
 		{
 			Process p = new Process();
-			p.StartInfo = new ProcessStartInfo(m_strUrl);
+			// Mono's shell execute never reaches its xdg-open fallback, so on Unix the URL goes to xdg-open.
+			p.StartInfo = Environment.OSVersion.Platform == PlatformID.Unix ? new ProcessStartInfo("xdg-open", "\"" + m_strUrl + "\"") : new ProcessStartInfo(m_strUrl);
 			p.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
 			p.StartInfo.UseShellExecute = true;
 			p.Start();
