@@ -319,7 +319,7 @@ namespace Obvolin
 			}
 			catch (Exception ex)
 			{
-				if (!(ex is DocumentParseException || ex is XmlException || ex is IOException || ex is UnauthorizedAccessException))
+				if (!(ex is DocumentParseException || ex is XmlException || ex is IOException || ex is UnauthorizedAccessException || ex is NullReferenceException))
 					throw;
 				CloseDocument();
 				m_RecentFiles.Remove(strFilename);
