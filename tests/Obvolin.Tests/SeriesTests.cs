@@ -19,6 +19,7 @@ namespace Obvolin.Tests
 	/// The series model (issue 3): made through SeriesFactory on an X and a Y axis, saved and read
 	/// back, and the graph values read through the axes.
 	/// </summary>
+	[Collection("Series window")]
 	public class SeriesTests
 	{
 		private AxisManager m_Axes;
@@ -264,18 +265,19 @@ namespace Obvolin.Tests
 			using (dlgEditPoint dlg = new dlgEditPoint(s, new PointF(10, 90)))
 			{
 				string strShownX = null;
-				ModalHelper.WhenShown(() => dlg.Visible, delegate
+				using (new Dialogs(delegate(Form f)
 				{
 					List<TextBox> Boxes = new List<TextBox>();
-					foreach (Control c in dlg.Controls)
+					foreach (Control c in f.Controls)
 						if (c is TextBox)
 							Boxes.Add((TextBox)c);
 					strShownX = Boxes[0].Text;
 					Boxes[0].Text = 2.5.ToString();
 					Boxes[1].Text = 7.ToString();
-					dlg.AcceptButton.PerformClick();
-				});
-				Assert.Equal(DialogResult.OK, dlg.ShowDialog());
+					f.AcceptButton.PerformClick();
+					return true;
+				}))
+					Assert.Equal(DialogResult.OK, dlg.ShowDialog());
 				Assert.Equal(1.0, double.Parse(strShownX), 3);
 				Assert.Equal(25f, dlg.Position.X, 3);
 				Assert.Equal(30f, dlg.Position.Y, 3);

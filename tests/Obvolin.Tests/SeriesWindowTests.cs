@@ -14,48 +14,30 @@ using Xunit;
 namespace Obvolin.Tests
 {
 	/// <summary>
-	/// Acts inside a modal loop (a dialog or a context menu) of the calling thread.
+	/// Reaches into the window and its behaviours, and picks from a context menu while it shows
+	/// (Mono's menu loop runs no timers, so Dialogs cannot answer it).
 	/// </summary>
 	internal static class ModalHelper
 	{
 		/// <summary>
-		/// Once the calling thread pumps messages again and Ready holds, runs Act on it.
+		/// Once the calling thread pumps messages in the menu's loop, closes the menu and clicks
+		/// the item, as a user's pick does.
 		/// </summary>
-		internal static void WhenShown(Func<bool> Ready, MethodInvoker Act)
+		internal static void PickWhenShown(ContextMenu Menu, MenuItem Item)
 		{
 			Control Marshal = new Control();
 			IntPtr hWnd = Marshal.Handle;
-			Thread Waiter = new Thread(delegate()
+			Thread Picker = new Thread(delegate()
 			{
-				for (int nTry = 0; nTry < 100; nTry++)
+				Thread.Sleep(100);
+				Marshal.Invoke((MethodInvoker)delegate
 				{
-					Thread.Sleep(100);
-					bool bDone = false;
-					Marshal.Invoke((MethodInvoker)delegate
-					{
-						if (Ready())
-						{
-							bDone = true;
-							Act();
-						}
-					});
-					if (bDone)
-						return;
-				}
+					Call(Menu, "Hide");
+					Item.PerformClick();
+				});
 			});
-			Waiter.IsBackground = true;
-			Waiter.Start();
-		}
-
-		/// <summary>
-		/// The shown form of the calling thread's modal loop that Test picks; null if none.
-		/// </summary>
-		internal static Form OpenForm(Predicate<Form> Test)
-		{
-			foreach (Form f in Application.OpenForms)
-				if (f.Visible && Test(f))
-					return f;
-			return null;
+			Picker.IsBackground = true;
+			Picker.Start();
 		}
 
 		internal static T Field<T>(object o, string strName)
@@ -67,25 +49,21 @@ namespace Obvolin.Tests
 		{
 			return o.GetType().GetMethod(strName, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, aArgs);
 		}
-
-		/// <summary>
-		/// Picks an item of a context menu while it shows: the menu closes, then the item acts.
-		/// </summary>
-		internal static void PickWhenShown(ContextMenu Menu, MenuItem Item)
-		{
-			WhenShown(() => true, delegate
-			{
-				Call(Menu, "Hide");
-				Item.PerformClick();
-			});
-		}
 	}
 
 	/// <summary>
 	/// The series and node jobs of the main window (issue 6), on a new trace of a 400x300 picture
 	/// with an X axis 0..1 from image (40,270) to (360,270) and a Y axis 0..1 up to (40,30).
 	/// </summary>
-	[Collection("Main window")]
+	/// <summary>
+	/// The series tests show forms and run modal loops, so they run alone.
+	/// </summary>
+	[CollectionDefinition("Series window", DisableParallelization = true)]
+	public class SeriesWindowCollection
+	{
+	}
+
+	[Collection("Series window")]
 	public class SeriesWindowTests : IDisposable
 	{
 		private static readonly PointF[] s_aptNodes = new PointF[] { new PointF(60, 240), new PointF(140, 180), new PointF(220, 150), new PointF(300, 90) };
@@ -96,7 +74,8 @@ namespace Obvolin.Tests
 		public SeriesWindowTests()
 		{
 			m_App = new frmApp(new string[0]);
-			m_App.Show();
+			using (new Dialogs(null))
+				m_App.Show();
 			m_App.NewTrace(new Bitmap(400, 300));
 			Application.DoEvents();
 		}
@@ -207,15 +186,12 @@ namespace Obvolin.Tests
 		{
 			AxisManager Axes = Field<AxisManager>("m_Axes");
 			Axes.RemoveAxis(Axes.CurrentY);
-			string strShown = null;
-			ModalHelper.WhenShown(() => ModalHelper.OpenForm(f => f != m_App) != null, delegate
+			using (Dialogs Answers = new Dialogs(null))
 			{
-				Form Message = ModalHelper.OpenForm(f => f != m_App);
-				strShown = Message.Text;
-				Message.Close();
-			});
-			Menu("mnuSeriesNewScatter");
-			Assert.Equal("New Series", strShown);
+				Menu("mnuSeriesNewScatter");
+				Assert.Equal(new string[] { "New Series" }, Answers.Shown);
+				Assert.Contains("No Y axis available. Please create a y-axis", Answers.Texts);
+			}
 			Assert.Equal(0, SeriesList.Count);
 		}
 
@@ -329,15 +305,15 @@ namespace Obvolin.Tests
 			Menu("mnuEditModeEdit");
 			ContextMenu NodeMenu = ModalHelper.Field<ContextMenu>(s.GetBehaviour(), "m_mnuNodeContext");
 			ModalHelper.PickWhenShown(NodeMenu, NodeMenu.MenuItems[1]);
-			ModalHelper.WhenShown(() => ModalHelper.OpenForm(f => f is dlgEditPoint) != null, delegate
+			using (new Dialogs(delegate(Form dlg)
 			{
-				Form dlg = ModalHelper.OpenForm(f => f is dlgEditPoint);
 				foreach (Control c in dlg.Controls)
 					if (c is TextBox)
 						c.Text = 0.5.ToString();
 				dlg.AcceptButton.PerformClick();
-			});
-			RightClick(new PointF(200, 120));
+				return true;
+			}))
+				RightClick(new PointF(200, 120));
 			Assert.Equal(new PointF(200, 150), s.Points[1]);
 			Undo();
 			Assert.Equal(new PointF(200, 120), s.Points[1]);
