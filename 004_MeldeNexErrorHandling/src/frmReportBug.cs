@@ -70,7 +70,9 @@ namespace MeldeNex.ErrorHandling
 
 		private void OnBugReportLink(object sender, LinkLabelLinkClickedEventArgs e)
 		{
-			Process.Start(new ProcessStartInfo(m_strBugReportUrl) { UseShellExecute = true });
+			// Mono's shell execute never reaches its xdg-open fallback for a URL, so on Unix the URL
+			// goes to xdg-open, the desktop's default handler.
+			Process.Start(Environment.OSVersion.Platform == PlatformID.Unix ? new ProcessStartInfo("xdg-open", "\"" + m_strBugReportUrl + "\"") : new ProcessStartInfo(m_strBugReportUrl) { UseShellExecute = true });
 		}
 	}
 }

@@ -77,6 +77,7 @@ namespace Obvolin.Tests
 			bool bReminded = false;
 			using (frmApp App = new frmApp(new string[0]))
 			using (AnswerDialog(f => f is frmRemind, f => { bReminded = true; f.Close(); }))
+			using (new Dialogs(f => f is frmRemind))
 			{
 				App.Show();
 				for (int n = 0; n < 30 && !bReminded; n++)

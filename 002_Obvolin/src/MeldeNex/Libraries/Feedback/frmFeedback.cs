@@ -6,7 +6,7 @@ namespace MeldeNex.Libraries.Feedback
 {
 	/// <summary>
 	/// Asks the user for feedback: links to post a comment, suggest a feature or report a bug,
-	/// each opened in the web browser, and on a prompt a "don't ask again" box.
+	/// each opened in the web browser, and a "don't ask again" box.
 	/// </summary>
 	public class frmFeedback : System.Windows.Forms.Form
 	{
@@ -54,7 +54,6 @@ namespace MeldeNex.Libraries.Feedback
 			chkDontAsk.Location = new Point(12, 126);
 			chkDontAsk.Size = new Size(240, 20);
 			chkDontAsk.Text = "Don't ask me again";
-			chkDontAsk.Visible = bFirstPrompt;
 
 			bttnClose.Location = new Point(277, 124);
 			bttnClose.Size = new Size(75, 23);
