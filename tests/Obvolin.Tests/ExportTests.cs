@@ -5,284 +5,219 @@ using System.Configuration.Install;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
+using MeldeNex.Editor.Helpers;
+using MeldeNex.Form.EditControls;
 using Microsoft.Win32;
-using Obvolin;
 using Obvolin.Tracing;
+using Obvolin.Tracing.Axis;
 using Obvolin.Tracing.BezierCurve;
 using Obvolin.Tracing.ScatterSeries;
 using Xunit;
 
-/// <summary>
-/// Each test runs Obvolin.exe as the program in an application domain of its own, so it reads
-/// its own registry key (the one the installer writes the trial start to). A timer on the
-/// window's thread answers the dialogs as a user would and runs the job once the window idles.
-/// The picture is 200x100: X runs 0..1 over pixels 20..180, Y 0..1 over pixels 90..10.
-/// </summary>
-public class ExportTests
+namespace Obvolin.Tests
 {
-	const string mc_strComponents = @"Software\Fernwick Labs\Obvolin\2.0\Components";
-
-	static ExportTests()
+	/// <summary>
+	/// A window with a traced picture of 200x100: X runs 0..1 over pixels 20..180, Y 0..1 over
+	/// pixels 90..10. A tent curve (0,0) (0.5,1) (1,0) and two dots (0.25,0.25) (0.75,0.75).
+	/// </summary>
+	public class ExportTests : IDisposable
 	{
-		// The trial starts with the install (the values are written once only)
-		InstallContext Context = new InstallContext();
-		Context.Parameters["CompanyRoot"] = "Fernwick Labs";
-		Context.Parameters["AppRoot"] = "Obvolin";
-		Context.Parameters["Version"] = "2.0";
-		Auto_Update.AutoUpdateInstaller Installer = new Auto_Update.AutoUpdateInstaller();
-		Installer.Context = Context;
-		Installer.Install(new Hashtable());
-	}
+		const string mc_strApp = @"Software\Fernwick Labs\Obvolin\2.0";
+		private frmApp m_App = new frmApp(new string[0]);
+		private ExportInfo m_ExportInfo;
 
-	/// <summary>Runs the program, exports through the menu and returns what was seen.</summary>
-	static string RunExport(string strMenu, string strFilename, ExportInfo.EFormat Format, string strSubsample)
-	{
-		string strDirectory = AppDomain.CurrentDomain.BaseDirectory;
-		AppDomainSetup Setup = new AppDomainSetup();
-		Setup.ApplicationBase = strDirectory;
-		AppDomain Domain = AppDomain.CreateDomain("Obvolin", null, Setup);
-		try
+		public ExportTests()
 		{
-			Domain.SetData("menu", strMenu);
-			Domain.SetData("file", strFilename);
-			Domain.SetData("format", Format.ToString());
-			Domain.SetData("subsample", strSubsample);
-			Domain.DoCallBack(new CrossAppDomainDelegate(StartDriver));
-			Domain.ExecuteAssembly(Path.Combine(strDirectory, "Obvolin.exe"));
-			return (string)Domain.GetData("result");
+			// The trial starts with the install (the values are written once only)
+			Auto_Update.AutoUpdateInstaller Installer = new Auto_Update.AutoUpdateInstaller();
+			Installer.Context = new InstallContext();
+			Installer.Context.Parameters["CompanyRoot"] = "Fernwick Labs";
+			Installer.Context.Parameters["AppRoot"] = "Obvolin";
+			Installer.Context.Parameters["Version"] = "2.0";
+			Installer.Install(new Hashtable());
+
+			m_App.NewTrace(new Bitmap(200, 100));
+			AxisManager Axes = (AxisManager)Field("m_Axes");
+			BezierCurveSeries Curve = (BezierCurveSeries)SeriesFactory.Create(SeriesFactory.Bezier, Axes);
+			Curve.Name = "Curve";
+			foreach (PointF pt in new PointF[] { new PointF(20, 90), new PointF(100, 10), new PointF(180, 90) })
+				Curve.LastSegment.DataPoints.Add(new DataPoint(pt, new SymmetricalControlPoint()));
+			ScatterSeries Dots = (ScatterSeries)SeriesFactory.Create(SeriesFactory.Scatter, Axes);
+			Dots.Name = "Dots";
+			Dots.Add(new PointF(60, 70));
+			Dots.Add(new PointF(140, 30));
+			m_App.GetSeriesManager().Add(Curve);
+			m_App.GetSeriesManager().Add(Dots);
+			m_ExportInfo = (ExportInfo)Field("m_ExportInfo");
+			m_App.SetDirty(false);
 		}
-		finally
+
+		public void Dispose()
 		{
-			AppDomain.Unload(Domain);
+			m_App.SetDirty(false);
+			m_App.Dispose();
 		}
-	}
 
-	#region In the program's domain
-	static Timer s_Timer;
-	static bool s_bStarted;
-	static int s_nDialogTicks;
-	static StringBuilder s_Seen = new StringBuilder();
-
-	static void StartDriver()
-	{
-		s_Timer = new Timer();
-		s_Timer.Interval = 50;
-		s_Timer.Tick += new EventHandler(OnTick);
-		s_Timer.Start();
-	}
-
-	static void OnTick(object sender, EventArgs e)
-	{
-		frmApp App = null;
-		Form Dialog = null;
-		foreach (Form f in Application.OpenForms)
+		private object Field(string strName)
 		{
-			if (f is frmApp)
-				App = (frmApp)f;
-			else if (f.Visible)
-				Dialog = f;
+			return typeof(frmApp).GetField(strName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_App);
 		}
-		if (Dialog != null && ++s_nDialogTicks > 5)
+
+		/// <summary>
+		/// Chooses the menu item as a user would: the reminder is continued, the export dialog
+		/// confirmed as it stands when its OK button allows. Returns the dialogs seen.
+		/// </summary>
+		private string Export(string strMenu)
 		{
-			s_nDialogTicks = 0;
-			Button OK = (Button)Dialog.Controls.Find("bttnOK", true).FirstOrDefault();
-			s_Seen.AppendFormat("{0}{1};", Dialog.GetType().Name, OK == null ? "" : OK.Enabled ? ":enabled" : ":disabled");
-			string strButton = Dialog is frmRemind ? "bttnContinue" : OK != null && OK.Enabled ? "bttnOK" : "bttnCancel";
-			((Button)Dialog.Controls.Find(strButton, true)[0]).PerformClick();
-		}
-		else if (App != null && !s_bStarted)
-		{
-			s_bStarted = true;
-			App.BeginInvoke(new MethodInvoker(delegate { Export(App); }));
-		}
-	}
-
-	static object Field(object Owner, string strName)
-	{
-		return Owner.GetType().GetField(strName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Owner);
-	}
-
-	static void Export(frmApp App)
-	{
-		try
-		{
-			ExportThroughMenu(App);
-		}
-		catch (Exception ex)
-		{
-			s_Seen.Append(ex.ToString());
-		}
-		AppDomain.CurrentDomain.SetData("result", s_Seen.ToString());
-		s_Timer.Stop();
-		App.SetDirty(false);
-		App.Close();
-	}
-
-	static void ExportThroughMenu(frmApp App)
-	{
-		AppDomain Domain = AppDomain.CurrentDomain;
-		App.NewTrace(new Bitmap(200, 100));
-		Obvolin.Tracing.Axis.AxisManager Axes = (Obvolin.Tracing.Axis.AxisManager)Field(App, "m_Axes");
-		BezierCurveSeries Curve = (BezierCurveSeries)SeriesFactory.Create(SeriesFactory.Bezier, Axes);
-		Curve.Name = "Curve";
-		foreach (PointF pt in new PointF[] { new PointF(20, 90), new PointF(100, 10), new PointF(180, 90) })
-			Curve.LastSegment.DataPoints.Add(new DataPoint(pt, new SymmetricalControlPoint()));
-		ScatterSeries Dots = (ScatterSeries)SeriesFactory.Create(SeriesFactory.Scatter, Axes);
-		Dots.Name = "Dots";
-		Dots.Add(new PointF(60, 70));
-		Dots.Add(new PointF(140, 30));
-		App.GetSeriesManager().Add(Curve);
-		App.GetSeriesManager().Add(Dots);
-
-		// The settings as the dialog finds them; the user only presses OK
-		ExportInfo Info = (ExportInfo)Field(App, "m_ExportInfo");
-		Info.Filename = (string)Domain.GetData("file");
-		Info.Format = (ExportInfo.EFormat)Enum.Parse(typeof(ExportInfo.EFormat), (string)Domain.GetData("format"));
-		string strSubsample = (string)Domain.GetData("subsample");
-		if (strSubsample != null)
-		{
-			string[] astr = strSubsample.Split(' ');
-			Info.DataToExport = ExportInfo.EDataToExport.Subsample;
-			Info.StepType = ExportInfo.EStepType.Points;
-			Info.SubsampleFrom = new MeldeNex.Form.EditControls.TextDouble(astr[0], double.Parse(astr[0], CultureInfo.InvariantCulture));
-			Info.SubsampleTo = new MeldeNex.Form.EditControls.TextDouble(astr[1], double.Parse(astr[1], CultureInfo.InvariantCulture));
-			Info.SubsamplePoints = int.Parse(astr[2]);
-		}
-		App.SetDirty(false);
-
-		((MenuItem)Field(App, (string)Domain.GetData("menu"))).PerformClick();
-
-		s_Seen.AppendFormat("dirty={0};", App.IsDirty());
-		if ((string)Domain.GetData("menu") == "mnuEditCopyData")
-			s_Seen.Append("\n" + Clipboard.GetText());
-	}
-	#endregion
-
-	/// <summary>Series name to its rows of numbers.</summary>
-	static Dictionary<string, List<PointF>> ReadDelimited(string strText, char cSeparator)
-	{
-		Dictionary<string, List<PointF>> Series = new Dictionary<string, List<PointF>>();
-		List<PointF> Rows = null;
-		foreach (string strLine in strText.Replace("\r", "").Split('\n'))
-		{
-			string[] astr = strLine.Split(cSeparator);
-			if (astr.Length == 2)
-				Rows.Add(new PointF(float.Parse(astr[0], CultureInfo.InvariantCulture), float.Parse(astr[1], CultureInfo.InvariantCulture)));
-			else if (strLine.Length > 0)
-				Series[strLine] = Rows = new List<PointF>();
-		}
-		return Series;
-	}
-
-	static void AssertPoint(float fX, float fY, PointF pt)
-	{
-		Assert.InRange(pt.X, fX - 1e-4f, fX + 1e-4f);
-		Assert.InRange(pt.Y, fY - 1e-4f, fY + 1e-4f);
-	}
-
-	static void AssertAllData(Dictionary<string, List<PointF>> Series)
-	{
-		List<PointF> Curve = Series["Curve"];
-		AssertPoint(0f, 0f, Curve[0]);
-		Assert.Contains(Curve, pt => Math.Abs(pt.X - 0.5f) < 1e-4f && Math.Abs(pt.Y - 1f) < 1e-4f);
-		AssertPoint(1f, 0f, Curve[Curve.Count - 1]);
-		Assert.Equal(2, Series["Dots"].Count);
-		AssertPoint(0.25f, 0.25f, Series["Dots"][0]);
-		AssertPoint(0.75f, 0.75f, Series["Dots"][1]);
-	}
-
-	static string TempFile(string strExtension)
-	{
-		return Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + strExtension);
-	}
-
-	[Fact]
-	public void ExportsCsvFile()
-	{
-		string strFile = TempFile(".csv");
-		string strSeen = RunExport("mnuFileExport", strFile, ExportInfo.EFormat.CSV, null);
-		Assert.Contains("DlgExportData:enabled;dirty=True;", strSeen);
-		AssertAllData(ReadDelimited(File.ReadAllText(strFile), ','));
-		File.Delete(strFile);
-	}
-
-	[Fact]
-	public void ExportsTabFileOfFiveSubsampledPointsBetweenLimits()
-	{
-		string strFile = TempFile(".txt");
-		RunExport("mnuFileExport", strFile, ExportInfo.EFormat.Tab, "0.2 0.8 5");
-		Dictionary<string, List<PointF>> Series = ReadDelimited(File.ReadAllText(strFile), '\t');
-		File.Delete(strFile);
-		// The tent rises from (0,0) to (0.5,1) and falls to (1,0)
-		float[] afY = { 0.4f, 0.7f, 1f, 0.7f, 0.4f };
-		Assert.Equal(5, Series["Curve"].Count);
-		for (int n = 0; n < 5; n++)
-			AssertPoint(0.2f + n * 0.15f, afY[n], Series["Curve"][n]);
-		Assert.Equal(2, Series["Dots"].Count);
-	}
-
-	[Fact]
-	public void ExportsXmlFile()
-	{
-		string strFile = TempFile(".xml");
-		RunExport("mnuFileExport", strFile, ExportInfo.EFormat.XML, null);
-		XmlDocument Document = new XmlDocument();
-		Document.Load(strFile);
-		File.Delete(strFile);
-		Dictionary<string, List<PointF>> Series = new Dictionary<string, List<PointF>>();
-		foreach (XmlElement xeSeries in Document.SelectNodes("obvolin-export/series"))
-		{
-			List<PointF> Rows = Series[xeSeries.GetAttribute("name")] = new List<PointF>();
-			foreach (XmlElement xePoint in xeSeries.SelectNodes("segment/point"))
-				Rows.Add(new PointF(XmlConvert.ToSingle(xePoint.GetAttribute("x")), XmlConvert.ToSingle(xePoint.GetAttribute("y"))));
-		}
-		AssertAllData(Series);
-	}
-
-	[Fact]
-	public void CopiesDataToClipboard()
-	{
-		string strSeen = RunExport("mnuEditCopyData", null, ExportInfo.EFormat.Tab, null);
-		Assert.Contains("DlgExportData:enabled;dirty=True;", strSeen);
-		AssertAllData(ReadDelimited(strSeen.Substring(strSeen.IndexOf('\n') + 1), '\t'));
-	}
-
-	[Fact]
-	public void DialogRefusesEmptyFilename()
-	{
-		string strSeen = RunExport("mnuFileExport", "", ExportInfo.EFormat.CSV, null);
-		Assert.Contains("DlgExportData:disabled;dirty=False;", strSeen);
-	}
-
-	[Fact]
-	public void ExportRefusedWhenTrialEnded()
-	{
-		string strFile = TempFile(".csv");
-		using (RegistryKey Key = Registry.CurrentUser.OpenSubKey(mc_strComponents, true))
-		{
-			object Sort1 = Key.GetValue("Sort1"), Sort2 = Key.GetValue("Sort2");
-			long lStart = DateTime.Now.AddDays(-40).Ticks;
-			Key.SetValue("Sort1", (int)(lStart >> 32));
-			Key.SetValue("Sort2", (int)(lStart & 0xffffffff));
-			Key.Flush();
-			string strSeen;
-			try
+			// A test host is not Obvolin.exe, so the window reads Mono's key rather than the
+			// program's: the trial start comes from where the installer wrote it
+			using (RegistryKey rkApp = Registry.CurrentUser.OpenSubKey(mc_strApp))
+				frmRemind.while_ = ComponentManager.LoadSortOrder(rkApp);
+			StringBuilder Seen = new StringBuilder();
+			using (new Dialogs(delegate(Form f)
 			{
-				strSeen = RunExport("mnuFileExport", strFile, ExportInfo.EFormat.CSV, null);
-			}
-			finally
+				Button bttn = (Button)f.Controls.Find(f is frmRemind ? "bttnContinue" : "bttnOK", true)[0];
+				Seen.AppendFormat("{0}{1};", f.GetType().Name, bttn.Enabled ? "" : ":disabled");
+				if (!bttn.Enabled)
+					bttn = (Button)f.Controls.Find("bttnCancel", true)[0];
+				bttn.PerformClick();
+				return true;
+			}))
 			{
-				Key.SetValue("Sort1", Sort1);
-				Key.SetValue("Sort2", Sort2);
+				((MenuItem)Field(strMenu)).PerformClick();
 			}
-			Assert.Contains("frmRemind;dirty=False;", strSeen);
-			Assert.DoesNotContain("DlgExportData", strSeen);
-			Assert.False(File.Exists(strFile));
+			return Seen.ToString() + "dirty=" + m_App.IsDirty();
+		}
+
+		/// <summary>Series name to its rows of numbers.</summary>
+		static Dictionary<string, List<PointF>> ReadDelimited(string strText, char cSeparator)
+		{
+			Dictionary<string, List<PointF>> Series = new Dictionary<string, List<PointF>>();
+			List<PointF> Rows = null;
+			foreach (string strLine in strText.Replace("\r", "").Split('\n'))
+			{
+				string[] astr = strLine.Split(cSeparator);
+				if (astr.Length == 2)
+					Rows.Add(new PointF(float.Parse(astr[0], CultureInfo.InvariantCulture), float.Parse(astr[1], CultureInfo.InvariantCulture)));
+				else if (strLine.Length > 0)
+					Series[strLine] = Rows = new List<PointF>();
+			}
+			return Series;
+		}
+
+		static void AssertPoint(float fX, float fY, PointF pt)
+		{
+			Assert.InRange(pt.X, fX - 1e-4f, fX + 1e-4f);
+			Assert.InRange(pt.Y, fY - 1e-4f, fY + 1e-4f);
+		}
+
+		static void AssertAllData(Dictionary<string, List<PointF>> Series)
+		{
+			List<PointF> Curve = Series["Curve"];
+			AssertPoint(0f, 0f, Curve[0]);
+			Assert.Contains(Curve, pt => Math.Abs(pt.X - 0.5f) < 1e-4f && Math.Abs(pt.Y - 1f) < 1e-4f);
+			AssertPoint(1f, 0f, Curve[Curve.Count - 1]);
+			Assert.Equal(2, Series["Dots"].Count);
+			AssertPoint(0.25f, 0.25f, Series["Dots"][0]);
+			AssertPoint(0.75f, 0.75f, Series["Dots"][1]);
+		}
+
+		static string TempFile(string strExtension)
+		{
+			return Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + strExtension);
+		}
+
+		[Fact]
+		public void ExportsCsvFile()
+		{
+			m_ExportInfo.Filename = TempFile(".csv");
+			m_ExportInfo.Format = ExportInfo.EFormat.CSV;
+			Assert.Equal("DlgExportData;dirty=True", Export("mnuFileExport"));
+			AssertAllData(ReadDelimited(File.ReadAllText(m_ExportInfo.Filename), ','));
+			File.Delete(m_ExportInfo.Filename);
+		}
+
+		[Fact]
+		public void ExportsTabFileOfFiveSubsampledPointsBetweenLimits()
+		{
+			m_ExportInfo.Filename = TempFile(".txt");
+			m_ExportInfo.Format = ExportInfo.EFormat.Tab;
+			m_ExportInfo.DataToExport = ExportInfo.EDataToExport.Subsample;
+			m_ExportInfo.StepType = ExportInfo.EStepType.Points;
+			m_ExportInfo.SubsampleFrom = new TextDouble("0.2", 0.2);
+			m_ExportInfo.SubsampleTo = new TextDouble("0.8", 0.8);
+			m_ExportInfo.SubsamplePoints = 5;
+			Assert.Equal("DlgExportData;dirty=True", Export("mnuFileExport"));
+			Dictionary<string, List<PointF>> Series = ReadDelimited(File.ReadAllText(m_ExportInfo.Filename), '\t');
+			File.Delete(m_ExportInfo.Filename);
+			// The tent rises from (0,0) to (0.5,1) and falls to (1,0)
+			float[] afY = { 0.4f, 0.7f, 1f, 0.7f, 0.4f };
+			Assert.Equal(5, Series["Curve"].Count);
+			for (int n = 0; n < 5; n++)
+				AssertPoint(0.2f + n * 0.15f, afY[n], Series["Curve"][n]);
+			Assert.Equal(2, Series["Dots"].Count);
+		}
+
+		[Fact]
+		public void ExportsXmlFile()
+		{
+			// The dialog offers no XML choice: it keeps the document's setting
+			m_ExportInfo.Filename = TempFile(".xml");
+			m_ExportInfo.Format = ExportInfo.EFormat.XML;
+			Assert.Equal("DlgExportData;dirty=True", Export("mnuFileExport"));
+			XmlDocument Document = new XmlDocument();
+			Document.Load(m_ExportInfo.Filename);
+			File.Delete(m_ExportInfo.Filename);
+			Dictionary<string, List<PointF>> Series = new Dictionary<string, List<PointF>>();
+			foreach (XmlElement xeSeries in Document.SelectNodes("obvolin-export/series"))
+			{
+				List<PointF> Rows = Series[xeSeries.GetAttribute("name")] = new List<PointF>();
+				foreach (XmlElement xePoint in xeSeries.SelectNodes("segment/point"))
+					Rows.Add(new PointF(XmlConvert.ToSingle(xePoint.GetAttribute("x")), XmlConvert.ToSingle(xePoint.GetAttribute("y"))));
+			}
+			AssertAllData(Series);
+		}
+
+		[Fact]
+		public void CopiesDataToClipboard()
+		{
+			Clipboard.SetText("before");
+			Assert.Equal("DlgExportData;dirty=True", Export("mnuEditCopyData"));
+			AssertAllData(ReadDelimited(Clipboard.GetText(), '\t'));
+		}
+
+		[Fact]
+		public void DialogRefusesEmptyFilename()
+		{
+			m_ExportInfo.Filename = "";
+			Assert.Equal("DlgExportData:disabled;dirty=False", Export("mnuFileExport"));
+		}
+
+		[Fact]
+		public void ExportRefusedWhenTrialEnded()
+		{
+			m_ExportInfo.Filename = TempFile(".csv");
+			using (RegistryKey rkComponents = Registry.CurrentUser.OpenSubKey(mc_strApp + @"\Components", true))
+			{
+				object Sort1 = rkComponents.GetValue("Sort1"), Sort2 = rkComponents.GetValue("Sort2");
+				long lStart = DateTime.Now.AddDays(-40).Ticks;
+				rkComponents.SetValue("Sort1", (int)(lStart >> 32));
+				rkComponents.SetValue("Sort2", (int)(lStart & 0xffffffff));
+				try
+				{
+					Assert.Equal("frmRemind;dirty=False", Export("mnuFileExport"));
+				}
+				finally
+				{
+					rkComponents.SetValue("Sort1", Sort1);
+					rkComponents.SetValue("Sort2", Sort2);
+				}
+			}
+			Assert.False(File.Exists(m_ExportInfo.Filename));
 		}
 	}
 }
