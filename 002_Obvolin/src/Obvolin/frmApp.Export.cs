@@ -50,9 +50,9 @@ namespace Obvolin
 		{
 			if (!IsDocumentOpen)
 				return;
-			if (frmRemind.do_(this, null, false) != DialogResult.OK)
+			if (frmRemind.do_(this, OnJustRegistered, false) != DialogResult.OK)
 				return;
-			using (DlgExportData dlg = new DlgExportData(m_ExportInfo, m_Series, bClipboard, null))
+			using (DlgExportData dlg = new DlgExportData(m_ExportInfo, m_Series, bClipboard, m_Help))
 			{
 				if (dlg.ShowDialog(this) != DialogResult.OK)
 					return;
