@@ -96,8 +96,13 @@ namespace Obvolin.Tests
 				else if (f.Modal && f.Visible)
 					Dialog = f;
 			}
-			if (Dialog != null && ++s_nDialogTicks > 5)
+			if (Dialog != null)
 			{
+				// The job starts only once the window idles with no dialog open (the reminder,
+				// then on the program's third run the feedback prompt, show at start)
+				s_nIdleTicks = 0;
+				if (++s_nDialogTicks <= 5)
+					return;
 				s_nDialogTicks = 0;
 				if (Dialog is DlgExportData)
 				{
