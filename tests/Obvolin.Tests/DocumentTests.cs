@@ -1,8 +1,10 @@
 using System;
+using System.Collections;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Obvolin.Tracing;
 using Obvolin.Tracing.ScatterSeries;
@@ -48,6 +50,11 @@ namespace Obvolin.Tests
 			using (Bitmap bmp = MakePicture())
 				bmp.Save(strFile, ImageFormat.Png);
 			return strFile;
+		}
+
+		private static object Field(object o, string strName)
+		{
+			return o.GetType().GetField(strName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
 		}
 
 		private static Button FindButton(Form f, string strText)
@@ -120,6 +127,38 @@ namespace Obvolin.Tests
 			}
 			Assert.False(m_App.IsDocumentOpen);
 			Assert.DoesNotContain(strDocument, m_App.m_RecentFiles.Cast<string>());
+		}
+
+		[Fact]
+		public void NumberOutOfRangeIsReportedAndTheStartPageWorks()
+		{
+			m_App.NewTrace(WritePicture());
+			ScatterSeries s = (ScatterSeries)SeriesFactory.Create(SeriesFactory.Scatter, m_App.m_Axes);
+			s.Add(new PointF(50, 40));
+			m_App.GetSeriesManager().Add(s);
+			string strDocument = Path.Combine(m_strFolder, "huge.obv");
+			m_App.SaveDocument(strDocument);
+			File.WriteAllText(strDocument, File.ReadAllText(strDocument).Replace("x=\"50\"", "x=\"1e99\""));
+
+			using (Dialogs d = new Dialogs(null))
+			{
+				Assert.False(m_App.OpenDocument(strDocument));
+				Assert.Equal(new[] { "Open" }, d.Shown);
+			}
+			Assert.False(m_App.IsDocumentOpen);
+
+			// The start page is drawn, and its "From a file" link opens the import dialog
+			PictureBox pbDisplay = (PictureBox)Field(m_App, "pbDisplay");
+			using (Bitmap bmp = new Bitmap(pbDisplay.Width, pbDisplay.Height))
+				pbDisplay.DrawToBitmap(bmp, pbDisplay.ClientRectangle);
+			StartupPanel Panel = (StartupPanel)Field(m_App, "m_StartupPanel");
+			RectangleF rcLink = ((ArrayList)Field(Panel, "m_alLinks")).Cast<object>().Where(l => (string)Field(l, "m_strText") == "From a file").Select(l => (RectangleF)Field(l, "m_rcPosition")).Single();
+			MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, (int)(rcLink.X + rcLink.Width / 2), (int)(rcLink.Y + rcLink.Height / 2), 0);
+			using (Dialogs d = new Dialogs(null))
+			{
+				typeof(frmApp).GetMethod("OnDisplayMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(m_App, new object[] { null, e });
+				Assert.Equal(new[] { "Import Graph Image" }, d.Shown);
+			}
 		}
 
 		[Fact]
