@@ -283,6 +283,31 @@ namespace Obvolin.Tests
 		}
 
 		[Fact]
+		public void NodePlacedByAPlainClickGetsItsMenuAndIsDeleted()
+		{
+			// Its handles lie on the node: in Edit mode a drag there pulls a handle out, while the
+			// node menu and Delete mode take the node
+			Menu("mnuSeriesNewBezier");
+			foreach (PointF pt in s_aptNodes)
+				Click(pt);
+			BezierCurveSeries s = (BezierCurveSeries)Field<ListBox>("lstSeries").SelectedItem;
+			DataPoint Second = s.LastSegment.DataPoints[1], Third = s.LastSegment.DataPoints[2];
+			Menu("mnuEditModeEdit");
+			Drag(s_aptNodes[1], s_aptNodes[1] + s_szHandle);
+			Assert.Equal(s_aptNodes[1], Second.Data);
+			Assert.Equal(s_aptNodes[1] + s_szHandle, Second.GetPoint(DataPoint.EPoint.FollowingControl));
+
+			object Behaviour = s.GetBehaviour();
+			ModalHelper.PickWhenShown(ModalHelper.Field<ContextMenu>(Behaviour, "m_mnuNodeContext"), ModalHelper.Field<MenuItem>(Behaviour, "m_mnuNodeCusp"));
+			RightClick(s_aptNodes[2]);
+			Assert.Equal(ControlPointBase.EType.Cusp, Third.ControlPoint.GetControlPointType());
+
+			Menu("mnuEditModeDelete");
+			Click(s_aptNodes[2]);
+			Assert.False(s.LastSegment.DataPoints.Contains(Third));
+		}
+
+		[Fact]
 		public void AddAndDeleteScatterPointsOnTheSelectedSeriesOnly()
 		{
 			ScatterSeries Other = AddScatter();

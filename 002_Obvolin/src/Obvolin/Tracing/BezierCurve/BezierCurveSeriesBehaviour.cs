@@ -74,8 +74,9 @@ namespace Obvolin.Tracing.BezierCurve
 		/// <param name="TestSeries">The series under consideration</param>
 		/// <param name="ptCursor">The position of the cursor</param>
 		/// <param name="Metrics">Image metrics of the current rendering state</param>
+		/// <param name="bNodeWinsTie">A node wins over a handle as near as it (one lying on the node)</param>
 		/// <returns>The hit information, or null if nothing was hit</returns>
-		private BezierHitInfo HitTest(BezierCurveSeries TestSeries, PointF ptCursor, ImageMetrics Metrics)
+		private BezierHitInfo HitTest(BezierCurveSeries TestSeries, PointF ptCursor, ImageMetrics Metrics, bool bNodeWinsTie)
 		{
 			float fDistance = 0.0f;
 			// Reported hit distances of 100 or more are never selected.
@@ -161,7 +162,7 @@ namespace Obvolin.Tracing.BezierCurve
 			//
 			// Search the control points
 			//
-			if (ClosestNode != null && fMinCurveDist <= fMinDist)
+			if (ClosestNode != null && (fMinCurveDist < fMinDist || fMinCurveDist == fMinDist && !bNodeWinsTie))
 				return new BezierHitInfo(BezierHitInfo.EHit.ControlPoint, ClosestNode, eTarget);
 
 			//
@@ -213,7 +214,7 @@ namespace Obvolin.Tracing.BezierCurve
 
 			if (e.Button == MouseButtons.Right)
 			{
-				HitTestResult = HitTest(m_Series, ptCursor, Metrics);
+				HitTestResult = HitTest(m_Series, ptCursor, Metrics, true);
 				// Any hit consumes the right click, but only a node hit opens the menu.
 				if (HitTestResult != null)
 				{
@@ -245,7 +246,7 @@ namespace Obvolin.Tracing.BezierCurve
 				// action.
 				m_bCreateMoveActionAfterEditing = false;
 
-				HitTestResult = HitTest(m_Series, ptCursor, Metrics);
+				HitTestResult = HitTest(m_Series, ptCursor, Metrics, UI.QueryMode() == EMode.Delete);
 
 				switch (UI.QueryMode())
 				{
@@ -413,7 +414,7 @@ namespace Obvolin.Tracing.BezierCurve
 			BezierHitInfo HitTestResult;
 			PointF ptCursor = Metrics.WindowToImage(e.X, e.Y);
 
-			HitTestResult = HitTest(m_Series, ptCursor, Metrics);
+			HitTestResult = HitTest(m_Series, ptCursor, Metrics, UI.QueryMode() == EMode.Delete);
 			
 			if (HitTestResult != null)
 			{
