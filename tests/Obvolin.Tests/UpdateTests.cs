@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -158,6 +159,20 @@ namespace Obvolin.Tests
 			bool bUpdateAvailable;
 			Check(out bUpdateAvailable);
 			Assert.False(bUpdateAvailable);
+		}
+
+		[Fact]
+		public void CheckResultForAClosedDialogIsDropped()
+		{
+			WritePad(FreePort());
+			frmCheckUpdate dlgCheck = new frmCheckUpdate("Obvolin", "2.0", new UpdateInfo(), m_strDir, "Obvolin.xml");
+			using (new Dialogs(null))
+				dlgCheck.ShowDialog();
+			dlgCheck.Dispose();
+			// A check that ends after the dialog was closed reports to it as its own check does
+			ApplicationUpdateManager.AsyncCheckForUpdates Check = (ApplicationUpdateManager.AsyncCheckForUpdates)typeof(frmCheckUpdate).GetField("m_AsyncCheck", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dlgCheck);
+			IAsyncResult ar = Check.BeginInvoke(m_strDir, "Obvolin.xml", null, null);
+			typeof(frmCheckUpdate).GetMethod("UpdateCheckComplete", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlgCheck, new object[] { ar });
 		}
 
 		[Fact]

@@ -307,7 +307,16 @@ namespace MeldeNex.Setup.AutoUpdater
 			}
 
 			// Post a message to the UI thread to update UI accorindgly.
-			this.Invoke(m_UpdateAvailable, new Object[] { bUpdateAvailable });
+			try
+			{
+				this.Invoke(m_UpdateAvailable, new Object[] { bUpdateAvailable });
+			}
+			catch (InvalidOperationException)
+			{
+				// The dialog was closed and disposed while the check ran: nothing is left to update
+				if (!this.IsDisposed && !this.Disposing)
+					throw;
+			}
 		}
 
 
