@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Obvolin.Tracing;
 using Obvolin.Tracing.ScatterSeries;
@@ -50,11 +49,6 @@ namespace Obvolin.Tests
 			using (Bitmap bmp = MakePicture())
 				bmp.Save(strFile, ImageFormat.Png);
 			return strFile;
-		}
-
-		private static object Field(object o, string strName)
-		{
-			return o.GetType().GetField(strName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
 		}
 
 		private static Button FindButton(Form f, string strText)
@@ -148,15 +142,15 @@ namespace Obvolin.Tests
 			Assert.False(m_App.IsDocumentOpen);
 
 			// The start page is drawn, and its "From a file" link opens the import dialog
-			PictureBox pbDisplay = (PictureBox)Field(m_App, "pbDisplay");
+			PictureBox pbDisplay = ModalHelper.Field<PictureBox>(m_App, "pbDisplay");
 			using (Bitmap bmp = new Bitmap(pbDisplay.Width, pbDisplay.Height))
 				pbDisplay.DrawToBitmap(bmp, pbDisplay.ClientRectangle);
-			StartupPanel Panel = (StartupPanel)Field(m_App, "m_StartupPanel");
-			RectangleF rcLink = ((ArrayList)Field(Panel, "m_alLinks")).Cast<object>().Where(l => (string)Field(l, "m_strText") == "From a file").Select(l => (RectangleF)Field(l, "m_rcPosition")).Single();
+			StartupPanel Panel = ModalHelper.Field<StartupPanel>(m_App, "m_StartupPanel");
+			RectangleF rcLink = ModalHelper.Field<ArrayList>(Panel, "m_alLinks").Cast<object>().Where(l => ModalHelper.Field<string>(l, "m_strText") == "From a file").Select(l => ModalHelper.Field<RectangleF>(l, "m_rcPosition")).Single();
 			MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, (int)(rcLink.X + rcLink.Width / 2), (int)(rcLink.Y + rcLink.Height / 2), 0);
 			using (Dialogs d = new Dialogs(null))
 			{
-				typeof(frmApp).GetMethod("OnDisplayMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(m_App, new object[] { null, e });
+				ModalHelper.Call(m_App, "OnDisplayMouseUp", null, e);
 				Assert.Equal(new[] { "Import Graph Image" }, d.Shown);
 			}
 		}
