@@ -123,16 +123,23 @@ namespace Obvolin.Tests
 			Assert.DoesNotContain(strDocument, m_App.m_RecentFiles.Cast<string>());
 		}
 
-		[Fact]
-		public void NumberOutOfRangeIsReportedAndTheStartPageWorks()
+		/// <summary>A saved trace with one scatter point at (50, 40), its text changed by Damage.</summary>
+		private string SaveDamagedTrace(Func<string, string> Damage)
 		{
 			m_App.NewTrace(WritePicture());
 			ScatterSeries s = (ScatterSeries)SeriesFactory.Create(SeriesFactory.Scatter, m_App.m_Axes);
 			s.Add(new PointF(50, 40));
 			m_App.GetSeriesManager().Add(s);
-			string strDocument = Path.Combine(m_strFolder, "huge.obv");
+			string strDocument = Path.Combine(m_strFolder, "damaged.obv");
 			m_App.SaveDocument(strDocument);
-			File.WriteAllText(strDocument, File.ReadAllText(strDocument).Replace("x=\"50\"", "x=\"1e99\""));
+			File.WriteAllText(strDocument, Damage(File.ReadAllText(strDocument)));
+			return strDocument;
+		}
+
+		[Fact]
+		public void NumberOutOfRangeIsReportedAndTheStartPageWorks()
+		{
+			string strDocument = SaveDamagedTrace(s => s.Replace("x=\"50\"", "x=\"1e99\""));
 
 			using (Dialogs d = new Dialogs(null))
 			{
@@ -140,8 +147,22 @@ namespace Obvolin.Tests
 				Assert.Equal(new[] { "Open" }, d.Shown);
 			}
 			Assert.False(m_App.IsDocumentOpen);
+			AssertStartPageWorks();
+		}
 
-			// The start page is drawn, and its "From a file" link opens the import dialog
+		[Fact]
+		public void UnexpectedErrorGoesOnToTheHandlerAndLeavesAWorkingStartPage()
+		{
+			string strDocument = SaveDamagedTrace(s => s.Replace("<format>Tab</format>", "<format>Foo</format>"));
+
+			Assert.Throws<ArgumentException>(() => m_App.OpenDocument(strDocument));
+			Assert.False(m_App.IsDocumentOpen);
+			AssertStartPageWorks();
+		}
+
+		/// <summary>The start page is drawn, and its "From a file" link opens the import dialog.</summary>
+		private void AssertStartPageWorks()
+		{
 			PictureBox pbDisplay = ModalHelper.Field<PictureBox>(m_App, "pbDisplay");
 			using (Bitmap bmp = new Bitmap(pbDisplay.Width, pbDisplay.Height))
 				pbDisplay.DrawToBitmap(bmp, pbDisplay.ClientRectangle);

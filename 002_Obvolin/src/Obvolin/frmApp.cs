@@ -319,10 +319,10 @@ namespace Obvolin
 			}
 			catch (Exception ex)
 			{
-				if (!(ex is DocumentParseException || ex is XmlException || ex is IOException || ex is UnauthorizedAccessException || ex is NullReferenceException || ex is OverflowException))
-					throw;
 				CloseDocument();
 				ShowStartPage();
+				if (!(ex is DocumentParseException || ex is XmlException || ex is IOException || ex is UnauthorizedAccessException || ex is NullReferenceException || ex is OverflowException))
+					throw;
 				m_RecentFiles.Remove(strFilename);
 				MessageBox.Show(this, string.Format("'{0}' could not be opened.\n{1}", strFilename, ex.Message), "Open", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				return false;
