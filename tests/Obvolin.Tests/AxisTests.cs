@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using MeldeNex.Form.EditControls;
 using Obvolin.Tracing;
@@ -45,19 +44,14 @@ namespace Obvolin.Tests
 
 		private T Field<T>(string strName)
 		{
-			return (T)typeof(frmApp).GetField(strName, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_App);
-		}
-
-		private static void Call(object o, string strMethod, EventArgs e)
-		{
-			o.GetType().GetMethod(strMethod, BindingFlags.Instance | BindingFlags.NonPublic, null, new Type[] { e.GetType() }, null).Invoke(o, new object[] { e });
+			return ModalHelper.Field<T>(m_App, strName);
 		}
 
 		/// <summary>Opens the menu (its Popup fills the axis lists) and clicks the item under it.</summary>
 		private void Click(string strMenu, params string[] Path)
 		{
 			MenuItem mnuItem = Field<MenuItem>(strMenu);
-			Call(Field<MenuItem>("mnuAxis"), "OnPopup", EventArgs.Empty);
+			ModalHelper.Call(Field<MenuItem>("mnuAxis"), "OnPopup", EventArgs.Empty);
 			foreach (string strText in Path)
 				mnuItem = mnuItem.MenuItems.Cast<MenuItem>().First(m => m.Text.StartsWith(strText));
 			mnuItem.PerformClick();
@@ -65,14 +59,14 @@ namespace Obvolin.Tests
 
 		private void Undo()
 		{
-			Call(Field<MenuItem>("mnuEdit"), "OnPopup", EventArgs.Empty);
+			ModalHelper.Call(Field<MenuItem>("mnuEdit"), "OnPopup", EventArgs.Empty);
 			Assert.True(Field<MenuItem>("mnuEditUndo").Enabled);
 			Field<MenuItem>("mnuEditUndo").PerformClick();
 		}
 
 		private void Redo()
 		{
-			Call(Field<MenuItem>("mnuEdit"), "OnPopup", EventArgs.Empty);
+			ModalHelper.Call(Field<MenuItem>("mnuEdit"), "OnPopup", EventArgs.Empty);
 			Assert.True(Field<MenuItem>("mnuEditRedo").Enabled);
 			Field<MenuItem>("mnuEditRedo").PerformClick();
 		}
@@ -104,13 +98,13 @@ namespace Obvolin.Tests
 		private void Mouse(string strEvent, PointF ptImage)
 		{
 			PointF pt = m_App.m_Metrics.ImageToWindow(ptImage);
-			Call(Field<PictureBox>("pbDisplay"), strEvent, new MouseEventArgs(MouseButtons.Left, 1, (int)pt.X, (int)pt.Y, 0));
+			ModalHelper.Call(Field<PictureBox>("pbDisplay"), strEvent, new MouseEventArgs(MouseButtons.Left, 1, (int)pt.X, (int)pt.Y, 0));
 		}
 
 		[Fact]
 		public void NewXAxisTakesTheEditorsLimitsOnThePictureAndUndoes()
 		{
-			Call(Field<MenuItem>("mnuEdit"), "OnPopup", EventArgs.Empty);
+			ModalHelper.Call(Field<MenuItem>("mnuEdit"), "OnPopup", EventArgs.Empty);
 			Assert.False(Field<MenuItem>("mnuEditUndo").Enabled);
 			using (AnswerEditor(f => Type(f, "dtxtMaximum", "10")))
 				Click("mnuAxisNewX");
@@ -272,7 +266,7 @@ namespace Obvolin.Tests
 				dtxtMaximum.Text = "ten";
 				Assert.False(dlg.Controls.OfType<Button>().First(b => b.Text == "OK").Enabled);
 				CancelEventArgs e = new CancelEventArgs();
-				Call(dtxtMaximum, "OnValidating", e);
+				ModalHelper.Call(dtxtMaximum, "OnValidating", e);
 				Assert.True(e.Cancel);
 			}
 			Assert.Equal(1d, ap.MaxValue.Value);

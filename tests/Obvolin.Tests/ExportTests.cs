@@ -5,7 +5,6 @@ using System.Configuration.Install;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -125,11 +124,6 @@ namespace Obvolin.Tests
 			}
 		}
 
-		static object Field(object Owner, string strName)
-		{
-			return Owner.GetType().GetField(strName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Owner);
-		}
-
 		static void Export(frmApp App)
 		{
 			try
@@ -149,7 +143,7 @@ namespace Obvolin.Tests
 		{
 			AppDomain Domain = AppDomain.CurrentDomain;
 			App.NewTrace(new Bitmap(200, 100));
-			Obvolin.Tracing.Axis.AxisManager Axes = (Obvolin.Tracing.Axis.AxisManager)Field(App, "m_Axes");
+			Obvolin.Tracing.Axis.AxisManager Axes = ModalHelper.Field<Obvolin.Tracing.Axis.AxisManager>(App, "m_Axes");
 			BezierCurveSeries Curve = (BezierCurveSeries)SeriesFactory.Create(SeriesFactory.Bezier, Axes);
 			Curve.Name = "Curve";
 			foreach (PointF pt in new PointF[] { new PointF(20, 90), new PointF(100, 10), new PointF(180, 90) })
@@ -162,7 +156,7 @@ namespace Obvolin.Tests
 			App.GetSeriesManager().Add(Dots);
 
 			// The settings as the dialog finds them; the user only presses OK
-			ExportInfo Info = (ExportInfo)Field(App, "m_ExportInfo");
+			ExportInfo Info = ModalHelper.Field<ExportInfo>(App, "m_ExportInfo");
 			Info.Filename = (string)Domain.GetData("file");
 			Info.Format = (ExportInfo.EFormat)Enum.Parse(typeof(ExportInfo.EFormat), (string)Domain.GetData("format"));
 			string strSubsample = (string)Domain.GetData("subsample");
@@ -178,7 +172,7 @@ namespace Obvolin.Tests
 			App.SetDirty(false);
 
 			s_Seen.Append("export;");
-			((MenuItem)Field(App, (string)Domain.GetData("menu"))).PerformClick();
+			ModalHelper.Field<MenuItem>(App, (string)Domain.GetData("menu")).PerformClick();
 
 			s_Seen.AppendFormat("dirty={0};", App.IsDirty());
 			if ((string)Domain.GetData("menu") == "mnuEditCopyData")

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -170,9 +169,9 @@ namespace Obvolin.Tests
 				dlgCheck.ShowDialog();
 			dlgCheck.Dispose();
 			// A check that ends after the dialog was closed reports to it as its own check does
-			ApplicationUpdateManager.AsyncCheckForUpdates Check = (ApplicationUpdateManager.AsyncCheckForUpdates)typeof(frmCheckUpdate).GetField("m_AsyncCheck", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dlgCheck);
+			ApplicationUpdateManager.AsyncCheckForUpdates Check = ModalHelper.Field<ApplicationUpdateManager.AsyncCheckForUpdates>(dlgCheck, "m_AsyncCheck");
 			IAsyncResult ar = Check.BeginInvoke(m_strDir, "Obvolin.xml", null, null);
-			typeof(frmCheckUpdate).GetMethod("UpdateCheckComplete", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlgCheck, new object[] { ar });
+			ModalHelper.Call(dlgCheck, "UpdateCheckComplete", ar);
 		}
 
 		[Fact]
