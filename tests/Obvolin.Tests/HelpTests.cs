@@ -103,6 +103,34 @@ namespace Obvolin.Tests
 		}
 
 		[Fact]
+		public void AWebPageNoBrowserCanOpenIsReportedAndTheProgramRunsOn()
+		{
+			string strPath = Environment.GetEnvironmentVariable("PATH");
+			Environment.SetEnvironmentVariable("PATH", Path.GetTempPath());
+			try
+			{
+				using (frmApp App = new frmApp(new string[0]))
+				using (Dialogs Answers = new Dialogs(null))
+				{
+					foreach (MenuItem Item in ((MenuItem)Field(App, "mnuHelp")).MenuItems)
+						if (Item.Text == "&Home Page")
+							Item.PerformClick();
+					for (int nTry = 0; nTry < 100 && Answers.Shown.Count == 0; nTry++)
+					{
+						Thread.Sleep(100);
+						Application.DoEvents();
+					}
+					Assert.Equal(new string[] { "Web Browser" }, Answers.Shown);
+					Assert.Contains(Answers.Texts, strText => strText != null && strText.EndsWith(WebsiteLinks.HomePage));
+				}
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("PATH", strPath);
+			}
+		}
+
+		[Fact]
 		public void ExportDialogHelpButtonOpensItsTopic()
 		{
 			using (frmApp App = new frmApp(new string[0]))

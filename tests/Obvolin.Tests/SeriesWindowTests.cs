@@ -253,6 +253,20 @@ namespace Obvolin.Tests
 		}
 
 		[Fact]
+		public void MoveALevelSeriesByItsLineOrJustBesideIt()
+		{
+			Menu("mnuSeriesNewBezier");
+			Drag(new PointF(60, 150), new PointF(70, 150));
+			Drag(new PointF(300, 150), new PointF(310, 150));
+			BezierCurveSeries s = (BezierCurveSeries)Field<ListBox>("lstSeries").SelectedItem;
+			Menu("mnuEditModeEdit");
+			Drag(new PointF(180, 150), new PointF(180, 170));
+			AssertNear(new PointF(60, 170), s.LastSegment.DataPoints[0].Data);
+			Drag(new PointF(180, 171), new PointF(180, 191));
+			AssertNear(new PointF(60, 190), s.LastSegment.DataPoints[0].Data);
+		}
+
+		[Fact]
 		public void ChangeANodeToCuspFromItsMenu()
 		{
 			BezierCurveSeries s = TraceCurve();

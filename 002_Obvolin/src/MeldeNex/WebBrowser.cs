@@ -33,7 +33,20 @@ namespace MeldeNex
                 oStartinfo.WindowStyle = ProcessWindowStyle.Normal;
 				oStartinfo.UseShellExecute = true;
 				oProcess.StartInfo = oStartinfo;
-				oProcess.Start();
+				// This thread has no handler above it, so a shell that cannot open the URL is told
+				// here instead of ending the program.
+				try
+				{
+					oProcess.Start();
+				}
+				catch (System.ComponentModel.Win32Exception ex)
+				{
+					System.Windows.Forms.MessageBox.Show(ex.Message + "\n" + m_strUrl, "Web Browser", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+				}
+				finally
+				{
+					oProcess.Dispose();
+				}
 			}
 		}
 	}

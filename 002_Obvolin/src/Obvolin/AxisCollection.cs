@@ -259,6 +259,11 @@ public class AxisCollection : CollectionBase, IBindingList
 		if (ListChanged != null)
 			ListChanged(this, e);
 	}
+
+	protected override void OnClearComplete()
+	{
+		OnListChanged(new ListChangedEventArgs(ListChangedType.Reset, -1));
+	}
 	#endregion
 }
 }

@@ -129,6 +129,7 @@ namespace Obvolin {
       };
       m_PrimaryAxes.Clear();
       m_SecondaryAxes.Clear();
+      m_CurrentX =m_CurrentY =null;
     }
 
     /// <summary>

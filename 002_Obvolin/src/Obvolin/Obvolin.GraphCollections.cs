@@ -265,6 +265,11 @@ namespace Obvolin
 			}
 		}
 
+		protected override void OnClearComplete()
+		{
+			OnListChanged(new ListChangedEventArgs(ListChangedType.Reset, -1));
+		}
+
 		#endregion
 	}
 	#endregion

@@ -52,6 +52,7 @@ namespace Obvolin
 			// Draw the interpolated path
 
 			dc.DrawPath(penSeries, gp);
+			penSeries.Dispose();
 			
 			// Draw the end points.
 			
@@ -93,6 +94,7 @@ namespace Obvolin
 						NodeMarker.DrawSquareMarker(dc, ptForward, szMarker.Height, penControl, null);
 				}
 			}
+			penControl.Dispose(); penConnect.Dispose(); bshDataPoint.Dispose();
 			
 			if (Options.ShowExtractedData == true)
 			{
@@ -134,6 +136,7 @@ namespace Obvolin
 						ptCurrent = pt;
 					}
 				}
+				penData.Dispose(); penBad.Dispose(); bshData.Dispose(); bshBad.Dispose();
 			}
 			
 			return;
@@ -325,13 +328,13 @@ namespace Obvolin
 
 			// Work out if the point is within the interpolated path.
 
-			if (gp.GetBounds().Contains (ptCursor) == false)
+			if (RectangleF.Inflate(gp.GetBounds(), c_nHitProximity / 2.0F, c_nHitProximity / 2.0F).Contains (ptCursor) == false)
 				return false;
 		
 			// Check to see if the point is close enough to the outline for it to be considered to
 			// be a hit by the pointer.
 		
-			Pen pen = new Pen (Color.Black, (float)c_nHitProximity);
+			using (Pen pen = new Pen (Color.Black, (float)c_nHitProximity))
 			
 			// The pen widens the outline to c_nHitProximity, so a near miss of the curve still
 			// selects the series.

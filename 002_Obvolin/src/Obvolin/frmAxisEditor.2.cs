@@ -215,6 +215,7 @@ namespace Obvolin {
       this.dtxtMinimum.TabIndex = 1;
       this.dtxtMinimum.Text = "0";
       this.dtxtMinimum.Validating += new CancelEventHandler(this.OnValidateScaleValue);
+      this.dtxtMinimum.TextChanged += new System.EventHandler(this.OnMinimumChanged);
       // 
       // dtxtMaximum
       // 
@@ -224,6 +225,7 @@ namespace Obvolin {
       this.dtxtMaximum.TabIndex = 1;
       this.dtxtMaximum.Text = "0";
       this.dtxtMaximum.Validating += new CancelEventHandler(this.OnValidateScaleValue);
+      this.dtxtMaximum.TextChanged += new System.EventHandler(this.OnMaximumChanged);
       // 
       // frmAxisEditor
       // 
@@ -297,7 +299,7 @@ namespace Obvolin {
       bool bOkEnable =txtLabel.TextLength>0;
       bOkEnable &=dtxtMaximum.IsValid;
       bOkEnable &=dtxtMinimum.IsValid;
-      bOkEnable &=(radLinear.Checked ||
+      bOkEnable =bOkEnable &&(radLinear.Checked ||
            (dtxtMinimum.Value.Value>0.0 && dtxtMaximum.Value.Value>0.0)); // Logs can't handle zeros!
       bttnOK.Enabled =bOkEnable;
     }

@@ -41,7 +41,20 @@ namespace MeldeNex.Shell
 			// executable path.
 			siHelp.UseShellExecute = true;
 			pHtmlHelp.StartInfo = siHelp;
-			pHtmlHelp.Start();
+			// This thread has no handler above it, so a shell that cannot open the URL is told
+			// here instead of ending the program.
+			try
+			{
+				pHtmlHelp.Start();
+			}
+			catch (System.ComponentModel.Win32Exception ex)
+			{
+				System.Windows.Forms.MessageBox.Show(ex.Message + "\n" + m_strUrl, "Web Browser", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+			}
+			finally
+			{
+				pHtmlHelp.Dispose();
+			}
 		}
 }
 }

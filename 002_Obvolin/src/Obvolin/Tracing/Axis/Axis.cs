@@ -577,6 +577,7 @@ namespace Obvolin.Tracing.Axis
 			Pen pen=new Pen(axLocal.Color, fPenWidth);
 			using (pen) {
 			Matrix mchc=new Matrix(Metrics.CurrentView, Metrics.GetTargetWindow());
+			using (mchc) {
 
 			PointF [] ppt=new PointF[2];
 			ppt[0]=axLocal.Scaffold.ControlPoint1;
@@ -600,14 +601,14 @@ namespace Obvolin.Tracing.Axis
 			{
 				// draw axis outline
 				dc.DrawLine(pen, ppt[0], ppt[1]);
+				dRotation = Line.CalculateRotation(ppt[0], ppt[1]);
+				ptCenter=Line.CalculateCenter(ppt[0], ppt[1]);
+				dLength=Line.CalculateLength(ppt[0], ppt[1]);
 
 				// if it is the only selection, draw the ticks and the labels
 				if (axLocal.Active)
 				{
 					bDrawExtremes=true;
-					dRotation = Line.CalculateRotation(ppt[0], ppt[1]);
-					ptCenter=Line.CalculateCenter(ppt[0], ppt[1]);
-					dLength=Line.CalculateLength(ppt[0], ppt[1]);
 				}
 
 				// A single selection draws perpendicular end ticks c_fTickLength long in image
@@ -843,6 +844,7 @@ namespace Obvolin.Tracing.Axis
 
 			}
 
+			}
 			}
 		}
             

@@ -165,8 +165,8 @@ namespace Obvolin.Tracing.Axis
 		/// </summary>
 		public void RemoveAll()
 		{
-			// Axes are unregistered before the collections are cleared. CurrentX and CurrentY keep
-			// their references.
+			// Axes are unregistered before the collections are cleared. As in RemoveAxis, CurrentX
+			// and CurrentY become null until new ones are set.
 			AxisCollection.AxisCollectionEnumerator AxisEnum = m_PrimaryAxes.GetEnumerator();
 			while ( AxisEnum.MoveNext() )
 			{
@@ -181,6 +181,7 @@ namespace Obvolin.Tracing.Axis
 
 			m_PrimaryAxes.Clear();
 			m_SecondaryAxes.Clear();
+			m_CurrentX = m_CurrentY = null;
 		}
 
 		/// <summary>

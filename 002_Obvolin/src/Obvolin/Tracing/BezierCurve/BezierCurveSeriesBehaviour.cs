@@ -178,11 +178,14 @@ namespace Obvolin.Tracing.BezierCurve
 			GraphicsPath CurvePath = TestSeries.GetPath();
 
 			RectangleF rcCurveBounds = CurvePath.GetBounds();
+			// The bounds take in the hit tolerance below, so a level or upright curve can be hit.
+			rcCurveBounds.Inflate(1.5f, 1.5f);
 			if (rcCurveBounds.Contains(ptCursor))
 			{
 				// The curve counts as hit within a pen 3 units wide in image coordinates, about
 				// 1.5 units either side of the outline.
-				if (CurvePath.IsOutlineVisible(ptCursor, new Pen(Color.Black, 3.0f)))
+				using (Pen penHit = new Pen(Color.Black, 3.0f))
+				if (CurvePath.IsOutlineVisible(ptCursor, penHit))
 					return new BezierHitInfo(BezierHitInfo.EHit.Curve);
 			}
 	
