@@ -14,7 +14,7 @@ namespace Obvolin
 		{
 			// Reset the transform so the icon is drawn in window pixels, centred on the origin,
 			// whatever scaling the picture uses.
-			DC.Transform = new Matrix();
+			DC.ResetTransform();
 			Rectangle rcDest = new Rectangle(
 				m_ptOrigin.X - (m_icoTracker.Width / 2),
 				m_ptOrigin.Y - (m_icoTracker.Height / 2),

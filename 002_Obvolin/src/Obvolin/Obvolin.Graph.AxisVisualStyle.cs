@@ -23,7 +23,8 @@ namespace Obvolin
 			Pen axisPen = new Pen(ax.Color, 1.5f);
 			// Scaffold points are in image coordinates; this transform maps the current view into
 			// the target window.
-			dc.Transform = new Matrix(Metrics.CurrentView, Metrics.GetTargetWindow());
+			using (Matrix mx = new Matrix(Metrics.CurrentView, Metrics.GetTargetWindow()))
+				dc.Transform = mx;
 			
 			dc.DrawLine (axisPen, ax.Scaffold.ControlPoint1, ax.Scaffold.ControlPoint2);
 
@@ -39,6 +40,7 @@ namespace Obvolin
 			// only recentred.
 			scaffPerpendicular = scaffPerpendicular.CreateParallel(ax.Scaffold.ControlPoint2, Axis.c_fTickLength);
 			dc.DrawLine (axisPen, scaffPerpendicular.ControlPoint1, scaffPerpendicular.ControlPoint2);
+			axisPen.Dispose();
 		}
 		#endregion
 	}

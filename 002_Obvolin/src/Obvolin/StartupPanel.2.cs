@@ -111,20 +111,23 @@ namespace Obvolin
 		//--------------------------------------------------------------------
 		public void Paint(Graphics g)
 		{
-			g.FillRectangle(new LinearGradientBrush(m_pbDisplaySurface.ClientRectangle, Color.FromArgb(102, 153, 255), Color.FromArgb(222,222,255), 90f, false),
-				m_pbDisplaySurface.ClientRectangle);
+			using (LinearGradientBrush lgb = new LinearGradientBrush(m_pbDisplaySurface.ClientRectangle, Color.FromArgb(102, 153, 255), Color.FromArgb(222,222,255), 90f, false))
+				g.FillRectangle(lgb, m_pbDisplaySurface.ClientRectangle);
 			// Draw the lines on the background
 			Pen p = new Pen(Color.FromArgb(232, 232, 255), 1f);
 			for(int Y=20; Y<m_pbDisplaySurface.Height; Y+=20)
 				g.DrawLine(p, 0, Y, m_pbDisplaySurface.ClientRectangle.Width, Y);
 			for(int X=20; X<m_pbDisplaySurface.ClientRectangle.Width; X+=20)
 				g.DrawLine(p, X, 0, X, m_pbDisplaySurface.ClientRectangle.Height);
+			p.Dispose();
             // Draw in the logo....
             Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Obvolin.Startup.ObvolinText.wmf");
             if (stream != null)
             {
                 Metafile mfLogo = new Metafile(stream);
                 g.DrawImage(mfLogo, m_pbDisplaySurface.ClientRectangle.Width - 220, 10, 200, 67);
+                mfLogo.Dispose();
+                stream.Dispose();
             }
 
             // Put some stuff in...
@@ -143,8 +146,10 @@ namespace Obvolin
                 };
             Pen p1 = new Pen(Color.Red, 2f);
             g.DrawBeziers(p1, pt);
+            p1.Dispose();
             p1 = new Pen(Color.Blue, 2f);
             g.DrawBeziers(p1, pt1);
+            p1.Dispose();
             
             // Draw our preferences in...
             bool bValid = false;
@@ -303,6 +308,8 @@ namespace Obvolin
                 str = string.Format("Unregistered.\nVersion {0}", typeof(frmApp).Assembly.GetName().Version.ToString());
             Rectangle r = new Rectangle(0, m_pbDisplaySurface.ClientRectangle.Height - 3 * m_fNote.Height, m_pbDisplaySurface.ClientRectangle.Width - 8, 3 * m_fNote.Height);
 			g.DrawString(str, m_fNote, solidBrush, r, sf);
+			solidBrush.Dispose();
+			yellow.Dispose();
 		}
 
         private Rectangle DrawPane(Graphics g, Rectangle rcPane, string strTitle)
@@ -336,6 +343,15 @@ namespace Obvolin
             }
             SolidBrush solidBrush = new SolidBrush(Color.White);
             g.DrawString(strTitle, fHeader, solidBrush, rcHead.Left + 10, rcHead.Top + 2);
+            brush.Dispose();
+            brushHead.Dispose();
+            pen.Dispose();
+            gp.Dispose();
+            gpShad.Dispose();
+            gpHead.Dispose();
+            fHeader.Dispose();
+            ff.Dispose();
+            solidBrush.Dispose();
             rcPane.Y += rcHead.Height + 5;
             rcPane.X += 5;
             rcPane.Width -= 5;

@@ -123,6 +123,7 @@ namespace Obvolin
 				Color.FromArgb(102, 153, 255), Color.FromArgb(222, 222, 255), 90f, false);
 			Pen pnGrid = new Pen(Color.FromArgb(232, 232, 255), 1f);
 			g.FillRectangle(brBackground, m_pbDisplaySurface.ClientRectangle);
+			brBackground.Dispose();
 
 			// Grid lines; the counter is also used for the days left in the trial
 			int n;
@@ -135,6 +136,7 @@ namespace Obvolin
 			{
 				g.DrawLine(pnGrid, n, 0, n, m_pbDisplaySurface.ClientRectangle.Height);
 			}
+			pnGrid.Dispose();
 
 			Stream stmLogo = Assembly.GetExecutingAssembly().GetManifestResourceStream("Obvolin.Startup.ObvolinText.wmf");
 			// The logo is drawn only when the resource is present, 200x67 pixels and 20 pixels in
@@ -143,6 +145,8 @@ namespace Obvolin
 			{
 				Metafile mfLogo = new Metafile(stmLogo);
 				g.DrawImage(mfLogo, m_pbDisplaySurface.ClientRectangle.Width - 220, 10, 200, 67);
+				mfLogo.Dispose();
+				stmLogo.Dispose();
 			}
 
 			// DrawBeziers needs 3k+1 points. Thirteen points give four joined curves, so adding or
@@ -182,8 +186,10 @@ namespace Obvolin
 
 			Pen pnCurve = new Pen(Color.Red, 2f);
 			g.DrawBeziers(pnCurve, aptRed);
+			pnCurve.Dispose();
 			pnCurve = new Pen(Color.Blue, 2f);
 			g.DrawBeziers(pnCurve, aptBlue);
+			pnCurve.Dispose();
 
 			bool bRegistered = false;
 
@@ -378,6 +384,8 @@ namespace Obvolin
 				m_pbDisplaySurface.ClientRectangle.Width - 8,
 				3 * m_fNote.Height);
 			g.DrawString(strMessage, m_fNote, brText, rc, sfRight);
+			brText.Dispose();
+			brNote.Dispose();
 		}
 
 		/// <summary>
@@ -416,6 +424,14 @@ namespace Obvolin
 
 			SolidBrush brTitle = new SolidBrush(Color.White);
 			g.DrawString(strTitle, fTitle, brTitle, rcHead.Left + 10, rcHead.Top + 2);
+			brBackground.Dispose();
+			brHead.Dispose();
+			pnBorder.Dispose();
+			gpPane.Dispose();
+			gpHead.Dispose();
+			fTitle.Dispose();
+			ff.Dispose();
+			brTitle.Dispose();
 
 			rcPane.Y += rcHead.Height + 5;
 			rcPane.X += 5;
@@ -523,6 +539,7 @@ namespace Obvolin
 				br = new SolidBrush(Color.Gray);
 
 			g.DrawString(m_strText, m_fText, br, rcText, m_sfFormat);
+			br.Dispose();
 		}
 
 		public string Text

@@ -36,6 +36,7 @@ namespace MeldeNex.Libraries.Feedback
 			frmFeedback f = new frmFeedback(true, strAppDisplayName, strUrlPostComment, strUrlSuggestFeature, strUrlReportBug);
 
 			f.ShowDialog(Owner);
+			f.Dispose();
 		}
 
 		/// <summary>
@@ -170,6 +171,7 @@ namespace MeldeNex.Libraries.Feedback
 								// tell that we should not ask ever again 
 								rkFeedback.SetValue(mc_strDontAskValue, 1);
 							}
+							f.Dispose();
 
 							// store the date now 
 							dtLastPrompt = DateTime.Now;

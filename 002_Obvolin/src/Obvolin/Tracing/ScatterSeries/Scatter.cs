@@ -193,6 +193,7 @@ namespace Obvolin.Tracing.ScatterSeries {
 					}
 				}
 			}
+			mx.Dispose();
 		}
 	}
 	internal class ScatterDataNode : INode {

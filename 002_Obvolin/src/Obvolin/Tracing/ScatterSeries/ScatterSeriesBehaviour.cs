@@ -259,6 +259,7 @@ namespace Obvolin.Tracing.ScatterSeries
                     // Execute the move.
                     m_Series.Update(m_nPointHit, ptNewPosition);
                 }
+                dlg.Dispose();
 
                 // The graph is refreshed even when the dialog is cancelled.
                 m_UI.RefreshGraph();
