@@ -111,8 +111,12 @@ public class AxisCollection : CollectionBase, IBindingList
 		int val = IndexOf(value);
 		List.Remove(value);
 		if (val != -1)
+		{
+			value.LabelChanged -= new Axis.LabelChangedDelegate(
+							OnAxisLabelChanged);
 			OnListChanged(new ListChangedEventArgs(
 				ListChangedType.ItemDeleted, val, 0));
+		}
 	}
 	
 	public new AxisCollectionEnumerator GetEnumerator()
@@ -130,8 +134,8 @@ public class AxisCollection : CollectionBase, IBindingList
 
 	private void OnAxisLabelChanged(Axis sender)
 	{
-		// A removed axis keeps this handler attached. IndexOf returns -1 for it, so no event
-		// follows.
+		// Remove detaches this handler. An axis no longer listed gets -1 from IndexOf, so no
+		// event follows.
 		int idx = IndexOf(sender);
 		if (idx != -1)
 			OnListChanged(new ListChangedEventArgs(

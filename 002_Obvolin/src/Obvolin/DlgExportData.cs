@@ -82,7 +82,7 @@ namespace Obvolin
 
 				// Select the format corresponding to the suffix
 				string strExt = Path.GetExtension(sfnBrowse.FileName);
-				// Only a .csv extension changes the format. Any other extension leaves the current
+				// A .csv or .txt extension selects its format. Any other extension leaves the current
 				// choice.
 				if (strExt != null)
 				{
@@ -90,6 +90,8 @@ namespace Obvolin
 
 					 if (strExt == ".csv")
 						  radCommaSeparated.Checked = true;
+					 else if (strExt == ".txt")
+						  radTabSeparated.Checked = true;
 				}
 			}
 

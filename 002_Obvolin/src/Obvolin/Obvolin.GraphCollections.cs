@@ -116,7 +116,10 @@ namespace Obvolin
 			List.Remove(value);
 			
 			if (nIndex != -1)
+			{
+				value.LabelChanged -= new Axis.LabelChangedDelegate(OnAxisLabelChanged);
 				OnListChanged(new ListChangedEventArgs(ListChangedType.ItemDeleted, nIndex, 0));	
+			}
 		}
 
 		public AxisCollectionEnumerator GetEnumerator()
@@ -133,9 +136,9 @@ namespace Obvolin
 
 		private void OnAxisLabelChanged(Axis sender)
 		{
-			// Removed axes keep this handler attached; the -1 check keeps them from raising
-			// events. If an axis was added twice, it is attached twice and raises two ItemChanged
-			// events for its first index.
+			// Remove detaches this handler; the -1 check keeps an axis no longer listed from
+			// raising events. If an axis was added twice, it is attached twice and raises two
+			// ItemChanged events for its first index.
 			int nIndex = IndexOf(sender);
 
 			if (nIndex != -1)

@@ -61,12 +61,10 @@ namespace Obvolin
 					SeriesName = string.Format ("Series{0}", ++nIndex);
 				}
 
-				// A name already used gets nIndex appended. For example, a second "A" becomes "A2"
-				// when nIndex was 1.
-				foreach (string st in Strings) {
-					if (st == SeriesName) {
-						SeriesName = string.Format ("{0}{1}", SeriesName, ++nIndex);
-					}
+				// While the name is already used, nIndex is appended. For example, a second "A"
+				// becomes "A2" when nIndex was 1.
+				while (Strings.Contains (SeriesName)) {
+					SeriesName = string.Format ("{0}{1}", SeriesName, ++nIndex);
 				}
 
 				Strings.Add (SeriesName);

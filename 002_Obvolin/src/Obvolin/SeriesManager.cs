@@ -73,14 +73,11 @@ namespace Obvolin
         // The counter is shared with the duplicate suffixes, so numbers keep rising across the
         // whole save rather than restarting for each name.
         if (name.Length == 0) name = string.Format("Series{0}", ++dupeIndex);
-        // Each candidate is compared once against every name already taken, and on a match the
-        // shared counter is appended. "a b", "a-b" and "a.b" give "a_b", "a_b1" and "a_b2".
-        foreach (string existing in names)
+        // While the candidate matches a name already taken, the shared counter is appended.
+        // "a b", "a-b" and "a.b" give "a_b", "a_b1" and "a_b2".
+        while (names.Contains(name))
         {
-          if (existing == name)
-          {
-            name = string.Format("{0}{1}", name, ++dupeIndex);
-          }
+          name = string.Format("{0}{1}", name, ++dupeIndex);
         }
         names.Add(name);
       }
@@ -150,11 +147,16 @@ namespace Obvolin
 
         // When SeriesToShuffle is in list order, neighbouring series climb as a block. With 2 and
         // 3 given, 2 moves to 1 and then 3 moves to 2. A series already at the top stays where it
-        // is.
+        // is, and so does each given series packed below it.
+        int indexTop = 0;
         foreach(Series s in SeriesToShuffle)
         {
           indexCurrent = m_Series.IndexOf(s);
-          if(indexCurrent >= 1)
+          if(indexCurrent == indexTop)
+          {
+            indexTop++;
+          }
+          else if(indexCurrent > indexTop)
           {
             indexMove = indexCurrent - 1;
 
@@ -192,13 +194,18 @@ namespace Obvolin
 
         Series s;
         // Walked in reverse for the same reason. With 2 and 3 given, 3 moves to 4 before 2 moves
-        // to 3.
+        // to 3. A series at the bottom stays, and so does each given series packed above it.
+        int indexBottom = m_Series.Count - 1;
         for(int i = SeriesToShuffle.Count - 1; i >= 0; i--) // Reverse order
         {
           s = SeriesToShuffle[i];
 
           indexCurrent = m_Series.IndexOf(s);
-          if(indexCurrent >= 0 && indexCurrent < m_Series.Count - 1)
+          if(indexCurrent == indexBottom)
+          {
+            indexBottom--;
+          }
+          else if(indexCurrent >= 0 && indexCurrent < indexBottom)
           {
             indexMove = indexCurrent + 1;
 

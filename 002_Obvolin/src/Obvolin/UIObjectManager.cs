@@ -46,6 +46,7 @@ namespace Obvolin
         {
             m_ObjectsDraw.Clear();
             m_ObjectsActivity.Clear();
+            m_Capture = null;
         }
 
         public void Draw(Graphics dc, ImageMetrics Metrics, DisplayOptions Options, bool bDetail)
@@ -137,6 +138,12 @@ namespace Obvolin
                     }
                     bOnTop = false;
                 }
+            }
+            else
+            {
+                // The captured object handled the move, so its cursor is kept as well.
+                AppUI.SetCursor(LocalCursor);
+                IsOnTop = true;
             }
 
             // Add and Edit reset to the default cursor; other modes keep the current cursor.

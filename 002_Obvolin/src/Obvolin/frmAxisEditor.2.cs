@@ -188,6 +188,7 @@ namespace Obvolin {
       // 
       // bttnCancel
       // 
+      this.bttnCancel.CausesValidation = false;
       this.bttnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
       this.bttnCancel.Location = new System.Drawing.Point(240, 144);
       this.bttnCancel.Name = "bttnCancel";

@@ -175,6 +175,7 @@ namespace Obvolin
             //
             // bttnCancel
             //
+            this.bttnCancel.CausesValidation = false;
             this.bttnCancel.DialogResult = DialogResult.Cancel;
             this.bttnCancel.Location = new Point(240, 144);
             this.bttnCancel.Name = "bttnCancel";

@@ -46,8 +46,8 @@ namespace Obvolin.Actions
     {
       m_AxisManager.RemoveAxis(m_NewAxis);
 
-      // Apply modification flag
-      UI.SetDirty(true);
+      // Restore modification flag
+      RestoreDirty(UI);
 
       return true;
     }

@@ -23,7 +23,7 @@ namespace Obvolin.Actions
 		public bool Undo(UIUpdate UpdateManager)
 		{
 			m_AxisManager.RemoveAxis(m_NewAxis);
-			UpdateManager.Dirty = true;
+			RestoreDirty(UpdateManager);
 			return	true;
 		}
 

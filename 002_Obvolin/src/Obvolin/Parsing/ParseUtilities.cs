@@ -23,15 +23,15 @@ namespace Obvolin.Parsing
     /// <returns>parsed float value</returns>
     public static float ParseFloat(string strValue, string strDescription)
     {
-      // Only FormatException is wrapped. OverflowException for out-of-range text and
-      // ArgumentNullException for null pass out unchanged.
+      // FormatException and OverflowException (out-of-range text) are wrapped. ArgumentNullException
+      // for null passes out unchanged.
       try
       {
         // InvariantCulture makes "." the decimal separator whatever the user's locale, so a file
         // reads the same on every machine.
         return float.Parse(strValue, CultureInfo.InvariantCulture);
       }
-      catch(FormatException fe)
+      catch(Exception fe) when (fe is FormatException || fe is OverflowException)
       {
         // With the description "X origin" and the text "abc", the message reads "X origin
         // value='abc'".
@@ -53,14 +53,14 @@ namespace Obvolin.Parsing
     /// <returns>parsed integer value</returns>
     public static int ParseInt(string strValue, string strDescription)
     {
-      // As in ParseFloat, only FormatException is wrapped, so "99999999999" escapes as an
-      // OverflowException.
+      // As in ParseFloat, FormatException and OverflowException are wrapped, so "99999999999" is
+      // reported as a DocumentParseException.
       try
       {
         // No culture is passed, so the current culture's rules apply here, unlike in ParseFloat.
         return int.Parse(strValue);
       }
-      catch (FormatException fe)
+      catch (Exception fe) when (fe is FormatException || fe is OverflowException)
       {
         string strExceptionMessage = string.Format("{0} value='{1}'", strDescription, strValue);
 
