@@ -40,7 +40,8 @@ namespace Obvolin
 			
 			// Maps the current view onto the target window so everything below is drawn in image
 			// coordinates.
-			dc.Transform = new Matrix(Metrics.CurrentView, Metrics.GetTargetWindow());
+			using (Matrix mx = new Matrix(Metrics.CurrentView, Metrics.GetTargetWindow()))
+				dc.Transform = mx;
 			
 			if (sSeries.Opaque == false)
 			{

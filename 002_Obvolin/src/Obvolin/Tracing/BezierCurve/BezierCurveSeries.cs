@@ -477,7 +477,8 @@ namespace Obvolin.Tracing.BezierCurve
 				return;
 			}
 			GraphicsState gs = dc.Save();
-			dc.Transform = new Matrix(Metrics.CurrentView, Metrics.GetTargetWindow());
+			using (Matrix mx = new Matrix(Metrics.CurrentView, Metrics.GetTargetWindow()))
+				dc.Transform = mx;
 
 			using (Pen penSeries = new Pen(Visibility == EVisibility.Transparent ? Color.FromArgb(120, Colour) : Colour, 0f))
 			using (GraphicsPath gp = GetPath())

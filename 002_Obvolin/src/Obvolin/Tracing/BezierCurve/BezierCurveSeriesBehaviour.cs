@@ -516,6 +516,7 @@ namespace Obvolin.Tracing.BezierCurve
 						new BezierDataNode(m_Series, m_ContextHit.Data, DataPoint.EPoint.Data), m_ContextHit.Data.Data, ptNewLocation));
 					m_ContextHit.Data.Data = ptNewLocation;
 				}
+				EditDialog.Dispose();
 				
 				// The graph is refreshed and the context cleared even when the dialog is
 				// cancelled.
