@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -72,8 +73,8 @@ namespace Obvolin.Tests
 			File.WriteAllText(Path.Combine(m_strDir, "Obvolin.xml"), strPad.Replace("127.0.0.1:8765", "127.0.0.1:" + nPort));
 		}
 
-		/// <summary>Starts the stand-in server announcing 2.1.0 with the bytes as its download.</summary>
-		private void StartServer(byte[] abInstaller)
+		/// <summary>Starts the stand-in server announcing 2.1.0 with the bytes as its download; returns its port.</summary>
+		private int StartServer(byte[] abInstaller)
 		{
 			string strInstaller = Path.Combine(m_strDir, "served", "ObvolinSetup.msi");
 			Directory.CreateDirectory(Path.GetDirectoryName(strInstaller));
@@ -87,6 +88,7 @@ namespace Obvolin.Tests
 			m_Server = Process.Start(psi);
 			m_Server.StandardOutput.ReadLine();		// "Serving ..." once it listens
 			WritePad(nPort);
+			return nPort;
 		}
 
 		private ApplicationUpdateManager Check(out bool bUpdateAvailable)
@@ -167,11 +169,40 @@ namespace Obvolin.Tests
 			frmCheckUpdate dlgCheck = new frmCheckUpdate("Obvolin", "2.0", new UpdateInfo(), m_strDir, "Obvolin.xml");
 			using (new Dialogs(null))
 				dlgCheck.ShowDialog();
-			dlgCheck.Dispose();
-			// A check that ends after the dialog was closed reports to it as its own check does
+			// A check that ends after the dialog was closed, before or after it is disposed, reports
+			// to it as its own check does
 			ApplicationUpdateManager.AsyncCheckForUpdates Check = ModalHelper.Field<ApplicationUpdateManager.AsyncCheckForUpdates>(dlgCheck, "m_AsyncCheck");
-			IAsyncResult ar = Check.BeginInvoke(m_strDir, "Obvolin.xml", null, null);
-			ModalHelper.Call(dlgCheck, "UpdateCheckComplete", ar);
+			ModalHelper.Call(dlgCheck, "UpdateCheckComplete", Check.BeginInvoke(m_strDir, "Obvolin.xml", null, null));
+			dlgCheck.Dispose();
+			ModalHelper.Call(dlgCheck, "UpdateCheckComplete", Check.BeginInvoke(m_strDir, "Obvolin.xml", null, null));
+		}
+
+		[Fact]
+		public void DownloadEndReportsSuccessAndFailure()
+		{
+			int nPort = StartServer(new byte[] { 1, 2, 3 });
+			// The served installer, then the same from a port where no server listens
+			foreach (int nFrom in new int[] { nPort, FreePort() })
+			{
+				AsyncFileDownload Download = new AsyncFileDownload(new Uri(string.Format("http://127.0.0.1:{0}/dl/ObvolinSetup.msi", nFrom)), Path.Combine(m_strDir, "ObvolinSetup.msi"));
+				bool? bSuccess = null;
+				Download.EndDownload += delegate(bool b) { bSuccess = b; };
+				Download.BeginFileDownload();
+				Assert.True(Download.CompletedEvent.WaitOne(10000));
+				Assert.Equal(nFrom == nPort, bSuccess);
+			}
+		}
+
+		[Fact]
+		public void DoubleClickOnAStatusWithoutATimer()
+		{
+			using (Form frmHost = new Form())
+			{
+				UpdateDetectorUI Detector = new UpdateDetectorUI(frmHost, null);
+				using (Graphics g = frmHost.CreateGraphics())
+					Detector.CompleteSetup(g, frmHost.Font);
+				Detector.OnDoubleClick(frmHost);
+			}
 		}
 
 		[Fact]

@@ -203,7 +203,8 @@ namespace MeldeNex.Setup.AutoUpdater
 					if (m_evtAbort.WaitOne(0, true))
 					{
 						CloseAll();
-						SignalComplete(false);
+						// Cancelled: ends as the failure Cancel signalled
+						SignalComplete(true);
 						return;
 					}
 					WorkDone();
@@ -246,7 +247,8 @@ namespace MeldeNex.Setup.AutoUpdater
 				if (m_evtAbort.WaitOne(0, true))
 				{
 					CloseAll();
-					SignalComplete(false);
+					// Cancelled: ends as the failure Cancel signalled
+					SignalComplete(true);
 					return;
 				}
 				lock (this)
@@ -300,7 +302,7 @@ namespace MeldeNex.Setup.AutoUpdater
 		protected void SignalComplete(bool bError)
 		{
 			if (EndDownload != null)
-				EndDownload(bError);
+				EndDownload(!bError);
 
 			if (bError)
 				m_evtError.Set();

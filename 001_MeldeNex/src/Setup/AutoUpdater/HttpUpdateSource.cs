@@ -80,12 +80,15 @@ namespace MeldeNex.Setup.AutoUpdater
 					rssStream = res.GetResponseStream();
 					response = new StringBuilder();
 					Buffer = new byte[1024];
+					// One decoder for the whole stream keeps a character split between two reads whole
+					System.Text.Decoder Utf8 = System.Text.Encoding.UTF8.GetDecoder();
+					char[] Chars = new char[System.Text.Encoding.UTF8.GetMaxCharCount(Buffer.Length)];
 					while ((nBytesRead = rssStream.Read(Buffer, 0, Buffer.Length)) != 0)
 					{
-						response.Append(System.Text.Encoding.UTF8.GetString(Buffer, 0, nBytesRead));
+						response.Append(Chars, 0, Utf8.GetChars(Buffer, 0, nBytesRead, Chars, 0));
 					}
 					// Remove potential BOM (UTF8) from head of response stream
-					if (response[0] == 0xfeff)
+					if (response.Length > 0 && response[0] == 0xfeff)
 					{
 						response.Remove(0, 1);
 					}

@@ -162,8 +162,10 @@ namespace MeldeNex.Setup.AutoUpdater
 						bRetryDownload|=FileDownload.Error;
 					}
 		
-					catch(System.Exception)
+					catch(System.Exception ex)
 					{
+						// Tell the control why, as a failed download does
+						OnDownloadError(ex);
 						bRetryDownload=true;
 					}
 				}

@@ -331,7 +331,7 @@ namespace MeldeNex.Setup.AutoUpdater
 		private void CancelHighlight()
 		{
 			m_bHighlight=false;
-			m_Timer.Enabled=false;
+			if(m_Timer!=null) m_Timer.Enabled=false;
 			OnRefresh();
 		}
 
@@ -391,6 +391,7 @@ namespace MeldeNex.Setup.AutoUpdater
 				m_UpdateInfo.RegisterInstallOnAppExit(strDownloadDestination,false,
 					m_UpdateManager.NewVersion,m_UpdateManager.GetProgramChangeInfo());
 			}
+			else OnUpdateCheckStatusChange("Update Error",m_strDownloadError);
 		}
 
 		public void Dispose()

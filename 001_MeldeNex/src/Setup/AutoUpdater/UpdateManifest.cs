@@ -162,18 +162,20 @@ namespace MeldeNex.Setup.AutoUpdater
 		public string DownloadUpdate(IWin32Window owner)
 		{
 			string strDestination = Path.GetTempPath();
-			frmDownloadUpdate frmDownload = new frmDownloadUpdate(m_DownloadUrls, strDestination);
-			if (frmDownload.ShowDialog() == DialogResult.OK)
+			using (frmDownloadUpdate frmDownload = new frmDownloadUpdate(m_DownloadUrls, strDestination))
 			{
-				return frmDownload.FileName;
+				if (frmDownload.ShowDialog() == DialogResult.OK)
+				{
+					return frmDownload.FileName;
+				}
 			}
 			return null;
 		}
 
 		public bool DownloadUpdate(IWin32Window owner, string strDestination)
 		{
-			frmDownloadUpdate frmDownload = new frmDownloadUpdate(m_DownloadUrls, strDestination);
-			return frmDownload.ShowDialog(owner) == DialogResult.OK;
+			using (frmDownloadUpdate frmDownload = new frmDownloadUpdate(m_DownloadUrls, strDestination))
+				return frmDownload.ShowDialog(owner) == DialogResult.OK;
 		}
 
 		/// <summary>

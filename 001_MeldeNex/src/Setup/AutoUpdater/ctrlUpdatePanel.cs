@@ -156,8 +156,9 @@ namespace MeldeNex.Setup.AutoUpdater
 				// Draw highlight on update panel if required
 				if (m_UpdateDetector.Highlight)
 				{
-					sbdevent.Graphics.FillRectangle(
-						new SolidBrush(Color.Tomato), sbdevent.Bounds);
+					using (SolidBrush brHighlight = new SolidBrush(Color.Tomato))
+						sbdevent.Graphics.FillRectangle(
+							brHighlight, sbdevent.Bounds);
 				}
 				else
 				{
@@ -166,8 +167,9 @@ namespace MeldeNex.Setup.AutoUpdater
 
 				if (Text != string.Empty)
 				{
-					sbdevent.Graphics.DrawString(Text, sbdevent.Font,
-						new SolidBrush(Color.Blue), sbdevent.Bounds);
+					using (SolidBrush brText = new SolidBrush(Color.Blue))
+						sbdevent.Graphics.DrawString(Text, sbdevent.Font,
+							brText, sbdevent.Bounds);
 				}
 			}
 		}

@@ -65,6 +65,16 @@ namespace MeldeNex.Setup.AutoUpdater
 			m_UpdateDetector.OnDoubleClick(this.Parent.TopLevelControl);
 		}
 
+		protected override void Dispose(bool disposing)
+		{
+			if(disposing)
+			{
+				if(components!=null) components.Dispose();
+				if(m_UpdateDetector!=null) m_UpdateDetector.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
 		#region Component Designer generated code
 		/// <summary>
 		/// Required method for Designer support - do not modify

@@ -313,8 +313,9 @@ namespace MeldeNex.Setup.AutoUpdater
 			}
 			catch (InvalidOperationException)
 			{
-				// The dialog was closed and disposed while the check ran: nothing is left to update
-				if (!this.IsDisposed && !this.Disposing)
+				// The dialog was closed (its window is gone) or disposed while the check ran: nothing
+				// is left to update
+				if (this.IsHandleCreated && !this.IsDisposed && !this.Disposing)
 					throw;
 			}
 		}
@@ -340,6 +341,10 @@ namespace MeldeNex.Setup.AutoUpdater
 
 		protected override void Dispose( bool disposing )
 		{
+			if (disposing && components != null)
+			{
+				components.Dispose();
+			}
 			base.Dispose( disposing );
 		}
 
