@@ -27,7 +27,15 @@ namespace MeldeNex.Shell
 			p.StartInfo = Environment.OSVersion.Platform == PlatformID.Unix ? new ProcessStartInfo("xdg-open", "\"" + m_strUrl + "\"") : new ProcessStartInfo(m_strUrl);
 			p.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
 			p.StartInfo.UseShellExecute = true;
-			p.Start();
+			try
+			{
+				p.Start();
+			}
+			catch (System.ComponentModel.Win32Exception)
+			{
+				// No handler for the link could be started: nothing is opened, and the program runs on
+				// (an exception on this thread would end it)
+			}
 		}
 	}
 }

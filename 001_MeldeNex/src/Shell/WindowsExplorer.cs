@@ -39,11 +39,11 @@ namespace MeldeNex.Shell
 
 				if (m_bFolder)
 				{
-					strParameters = m_strTarget;
+					strParameters = string.Format("\"{0}\"", m_strTarget);
 				}
 				else
 				{
-					strParameters = string.Format("/select, {0}", m_strTarget);
+					strParameters = string.Format("/select, \"{0}\"", m_strTarget);
 				}
 
 				if (File.Exists(strExplorerPath))
