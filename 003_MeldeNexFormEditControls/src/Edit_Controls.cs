@@ -232,7 +232,7 @@ namespace MeldeNex.Form.EditControls
       if( (Style & NumberStyles.AllowConstants) == NumberStyles.AllowConstants && TryParseConstant( strValue, out dValue ))
         return true;
         
-      bool bOk = double.TryParse( strValue, Convert( Style ), CultureInfo.CurrentCulture, out dValue);
+      bool bOk = double.TryParse( strValue, Convert( Style ), Culture, out dValue);
       
       if( bOk )
       {
@@ -254,7 +254,7 @@ namespace MeldeNex.Form.EditControls
       double dv;
       // The stored text is strValue exactly as passed in. Value.Text therefore returns the trimmed
       // text, not the raw box contents.
-      bool bOk = TryParse( strValue, Style, CultureInfo.CurrentCulture, out dv );
+      bool bOk = TryParse( strValue, Style, Culture, out dv );
       // On failure the out value is null, not a zero TextDouble.
       v = bOk ? new TextDouble( strValue, dv ) : null;
       return bOk;
@@ -268,8 +268,9 @@ namespace MeldeNex.Form.EditControls
       if( (Style & NumberStyles.AllowConstants) == NumberStyles.AllowConstants && IsConstant( strValue ) )
         return true;
 
+      // The same check as TryParse, so that NaN and infinity are refused unless the style allows them
       double dValue;
-      return double.TryParse( strValue, Convert( Style), CultureInfo.CurrentCulture, out dValue);
+      return TryParse( strValue, Style, Culture, out dValue);
     }
     
     /// <summary>

@@ -255,15 +255,17 @@ namespace Obvolin.Tests
 			Assert.True(m_App.m_Axes.PrimaryAxes.Contains(ax));
 		}
 
-		[Fact]
-		public void TheEditorRefusesAMaximumThatIsNotANumber()
+		[Theory]
+		[InlineData("ten")]
+		[InlineData("NaN")]		// parses as a double, but the box's style allows no NaN
+		public void TheEditorRefusesAMaximumThatIsNotANumber(string strMaximum)
 		{
 			AxisProperties ap = new AxisProperties();
 			using (frmAxisEditor dlg = new frmAxisEditor(ap, "abscissa (x) axis", true))
 			{
 				dlg.Show();
 				DoubleBox dtxtMaximum = (DoubleBox)dlg.Controls.Find("dtxtMaximum", true)[0];
-				dtxtMaximum.Text = "ten";
+				dtxtMaximum.Text = strMaximum;
 				Assert.False(dlg.Controls.OfType<Button>().First(b => b.Text == "OK").Enabled);
 				CancelEventArgs e = new CancelEventArgs();
 				ModalHelper.Call(dtxtMaximum, "OnValidating", e);
