@@ -80,8 +80,8 @@ namespace MeldeNex.ErrorHandling
 			string[] astrBugReportURL = ConfigurationSettings.AppSettings.GetValues("MeldeNex.ErrorHandling.BugReportUrl");
 			// The first value wins when the key is repeated; a missing key gives an empty URL.
 			m_strBugReportUrl = astrBugReportURL != null && astrBugReportURL.Length >= 1 ? astrBugReportURL[0] : string.Empty;
-			// The constructor subscribes to Application.ThreadException but Dispose never
-			// unsubscribes, so the handler keeps receiving errors after disposal.
+			// The constructor subscribes to Application.ThreadException and Dispose unsubscribes,
+			// so a disposed handler receives no more errors.
 			Application.ThreadException += new ThreadExceptionEventHandler(ApplicationThreadException);
 		}
 
@@ -104,6 +104,7 @@ namespace MeldeNex.ErrorHandling
 				{
 					frm.ShowDialog();
 				}
+				frm.Dispose();
 			}
 			else
 			{
@@ -129,6 +130,7 @@ namespace MeldeNex.ErrorHandling
 
 		public void Dispose()
 		{
+			Application.ThreadException -= new ThreadExceptionEventHandler(ApplicationThreadException);
 			if (m_bAutoCloseLog)
 			{
 				if (m_ErrorLog != null)
