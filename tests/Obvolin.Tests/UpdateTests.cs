@@ -178,6 +178,33 @@ namespace Obvolin.Tests
 		}
 
 		[Fact]
+		public void WhatsNewThatNoBrowserCanOpenIsReported()
+		{
+			string strPath = Environment.GetEnvironmentVariable("PATH");
+			Environment.SetEnvironmentVariable("PATH", m_strDir);
+			try
+			{
+				WritePad(FreePort());
+				using (frmCheckUpdate dlgCheck = new frmCheckUpdate("Obvolin", "2.0", new UpdateInfo(), m_strDir, "Obvolin.xml"))
+				using (Dialogs Answers = new Dialogs(null))
+				{
+					dlgCheck.GetType().GetField("m_uriChangeInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(dlgCheck, new Uri("http://localhost/changes.htm"));
+					ModalHelper.Call(dlgCheck, "OnWhatsNewLinkClicked", null, null);
+					for (int nTry = 0; nTry < 100 && Answers.Shown.Count == 0; nTry++)
+					{
+						Thread.Sleep(100);
+						Application.DoEvents();
+					}
+					Assert.Equal(new string[] { "Web Browser" }, Answers.Shown);
+				}
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("PATH", strPath);
+			}
+		}
+
+		[Fact]
 		public void DownloadEndReportsSuccessAndFailure()
 		{
 			int nPort = StartServer(new byte[] { 1, 2, 3 });

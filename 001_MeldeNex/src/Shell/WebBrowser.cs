@@ -31,10 +31,15 @@ namespace MeldeNex.Shell
 			{
 				p.Start();
 			}
-			catch (System.ComponentModel.Win32Exception)
+			catch (System.ComponentModel.Win32Exception ex)
 			{
-				// No handler for the link could be started: nothing is opened, and the program runs on
-				// (an exception on this thread would end it)
+				// This thread has no handler above it, so a shell that cannot open the URL is told
+				// here instead of ending the program.
+				System.Windows.Forms.MessageBox.Show(ex.Message + "\n" + m_strUrl, "Web Browser", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+			}
+			finally
+			{
+				p.Dispose();
 			}
 		}
 	}
