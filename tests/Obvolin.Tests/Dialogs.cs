@@ -42,6 +42,16 @@ namespace Obvolin.Tests
 			}
 		}
 
+		/// <summary>Pumps the calling thread's messages until a dialog has been seen, for at most ten seconds.</summary>
+		public void WaitForOne()
+		{
+			for (int nTry = 0; nTry < 100 && Shown.Count == 0; nTry++)
+			{
+				System.Threading.Thread.Sleep(100);
+				Application.DoEvents();
+			}
+		}
+
 		private static IEnumerable<Form> EnumerateForms()
 		{
 			foreach (Form f in Application.OpenForms)

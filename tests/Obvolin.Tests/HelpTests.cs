@@ -115,11 +115,7 @@ namespace Obvolin.Tests
 					foreach (MenuItem Item in ((MenuItem)Field(App, "mnuHelp")).MenuItems)
 						if (Item.Text == "&Home Page")
 							Item.PerformClick();
-					for (int nTry = 0; nTry < 100 && Answers.Shown.Count == 0; nTry++)
-					{
-						Thread.Sleep(100);
-						Application.DoEvents();
-					}
+					Answers.WaitForOne();
 					Assert.Equal(new string[] { "Web Browser" }, Answers.Shown);
 					Assert.Contains(Answers.Texts, strText => strText != null && strText.EndsWith(WebsiteLinks.HomePage));
 				}

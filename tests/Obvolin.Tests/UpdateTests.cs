@@ -190,11 +190,7 @@ namespace Obvolin.Tests
 				{
 					dlgCheck.GetType().GetField("m_uriChangeInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(dlgCheck, new Uri("http://localhost/changes.htm"));
 					ModalHelper.Call(dlgCheck, "OnWhatsNewLinkClicked", null, null);
-					for (int nTry = 0; nTry < 100 && Answers.Shown.Count == 0; nTry++)
-					{
-						Thread.Sleep(100);
-						Application.DoEvents();
-					}
+					Answers.WaitForOne();
 					Assert.Equal(new string[] { "Web Browser" }, Answers.Shown);
 				}
 			}
