@@ -65,8 +65,8 @@ namespace Obvolin
 			SizeF					szMarker;
 
 			szMarker = Metrics.WindowToImage (new SizeF (6.0F, 4.0F));
-			szMarker.Width = 3.0F;
-			szMarker.Height = 2.0F;
+			szMarker.Width = Math.Abs (szMarker.Width);
+			szMarker.Height = Math.Abs (szMarker.Height);
 
 			// A pen width of zero draws one device pixel wide whatever scale the transform
 			// applies.
