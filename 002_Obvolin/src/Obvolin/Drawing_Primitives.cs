@@ -242,8 +242,8 @@ namespace Obvolin
 		public SizeF WindowToImage(SizeF sz)
 		{
 			// A delta has no offset, so only the scale is applied.
-			SizeF szImage = new SizeF(	(float)sz.Width / m_pbDestination.ClientRectangle.Width * m_rcCurrentView.Width,
-										(float)sz.Height / m_pbDestination.ClientRectangle.Height * m_rcCurrentView.Height );
+			SizeF szImage = new SizeF(	sz.Width / m_pbDestination.ClientRectangle.Width * m_rcCurrentView.Width,
+										sz.Height / m_pbDestination.ClientRectangle.Height * m_rcCurrentView.Height );
 			return szImage;
 		}
 

@@ -47,8 +47,8 @@ namespace Obvolin
 		public SizeF WindowToImage (SizeF sz)
 		{
 			SizeF szImage = new SizeF (
-				(float) sz.Width / m_pbDestination.ClientRectangle.Width * m_rcCurrentView.Width,
-				(float) sz.Height / m_pbDestination.ClientRectangle.Height * m_rcCurrentView.Height);
+				sz.Width / m_pbDestination.ClientRectangle.Width * m_rcCurrentView.Width,
+				sz.Height / m_pbDestination.ClientRectangle.Height * m_rcCurrentView.Height);
 			return szImage;
 		}
 
@@ -58,15 +58,15 @@ namespace Obvolin
 			// Inverse of WindowToImage. It divides by the view size, which SanatizeView keeps at
 			// or above the smallest view.
 			PointF ptWindow = new PointF (
-				(float) (ptSource.X - m_rcCurrentView.Left) / m_rcCurrentView.Width * m_pbDestination.ClientRectangle.Width,
-				(float) (ptSource.Y - m_rcCurrentView.Top) / m_rcCurrentView.Height * m_pbDestination.ClientRectangle.Height);
+				(ptSource.X - m_rcCurrentView.Left) / m_rcCurrentView.Width * m_pbDestination.ClientRectangle.Width,
+				(ptSource.Y - m_rcCurrentView.Top) / m_rcCurrentView.Height * m_pbDestination.ClientRectangle.Height);
 			return ptWindow;
 		}
 		public SizeF ImageToWindow (SizeF szSource)
 		{
 			SizeF szWindow = new SizeF (
-				(float) szSource.Width / m_rcCurrentView.Width * m_pbDestination.ClientRectangle.Width,
-				(float) szSource.Height / m_rcCurrentView.Height * m_pbDestination.ClientRectangle.Height);
+				szSource.Width / m_rcCurrentView.Width * m_pbDestination.ClientRectangle.Width,
+				szSource.Height / m_rcCurrentView.Height * m_pbDestination.ClientRectangle.Height);
 			return szWindow;
 		}
 
