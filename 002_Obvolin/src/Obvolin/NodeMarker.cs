@@ -58,21 +58,21 @@ namespace Obvolin
 
 			// Handle radius is a fifth of the side, capped at mc_SelectionMarkerSize. A side of 10
 			// gives 2, and a side of 20 gives 3.
-			float kappa = System.Math.Min(mc_SelectionMarkerSize, fSideLength / 5.0f);
+			float fRadius = System.Math.Min(mc_SelectionMarkerSize, fSideLength / 5.0f);
 			if(pnOutline != null)
 			{
 				dc.DrawLine(pnOutline, rc.Left, rc.Top, rc.Right, rc.Bottom);
 				dc.DrawLine(pnOutline, rc.Left, rc.Bottom, rc.Right, rc.Top);
 			}
 
-			// Selection adds a filled circle of diameter 2*kappa centred on each corner of the
+			// Selection adds a filled circle of diameter 2*fRadius centred on each corner of the
 			// cross.
 			if(bSelected)
 			{
-				dc.FillEllipse(brFill, rc.Left-kappa, rc.Top-kappa, 2.0f*kappa, 2.0f*kappa);
-				dc.FillEllipse(brFill, rc.Left-kappa, rc.Bottom-kappa, 2.0f*kappa, 2.0f*kappa);
-				dc.FillEllipse(brFill, rc.Right-kappa, rc.Top-kappa, 2.0f*kappa, 2.0f*kappa);
-				dc.FillEllipse(brFill, rc.Right-kappa, rc.Bottom-kappa, 2.0f*kappa, 2.0f*kappa);
+				dc.FillEllipse(brFill, rc.Left-fRadius, rc.Top-fRadius, 2.0f*fRadius, 2.0f*fRadius);
+				dc.FillEllipse(brFill, rc.Left-fRadius, rc.Bottom-fRadius, 2.0f*fRadius, 2.0f*fRadius);
+				dc.FillEllipse(brFill, rc.Right-fRadius, rc.Top-fRadius, 2.0f*fRadius, 2.0f*fRadius);
+				dc.FillEllipse(brFill, rc.Right-fRadius, rc.Bottom-fRadius, 2.0f*fRadius, 2.0f*fRadius);
 			}
 		}
 	}
