@@ -39,9 +39,9 @@ using System.Drawing;
 
 				PointF ptMin = new PointF(Math.Min(m_ptRefPoint1.X, m_ptRefPoint2.X), Math.Min(m_ptRefPoint1.Y, m_ptRefPoint2.Y));
 				PointF ptMax = new PointF(Math.Max(m_ptRefPoint1.X, m_ptRefPoint2.X), Math.Max(m_ptRefPoint1.Y, m_ptRefPoint2.Y));
-				SizeF seed	 = new SizeF(Math.Max(ptMax.X - ptMin.X, 1), Math.Max(ptMax.Y - ptMin.Y, 1));
+				SizeF szSize	 = new SizeF(Math.Max(ptMax.X - ptMin.X, 1), Math.Max(ptMax.Y - ptMin.Y, 1));
 
-				rc = new RectangleF(ptMin, seed);
+				rc = new RectangleF(ptMin, szSize);
 
 				return rc;
 			}
