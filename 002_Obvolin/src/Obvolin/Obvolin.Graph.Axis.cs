@@ -445,7 +445,7 @@ namespace Obvolin
 			// Both parametric lines point toward ControlPoint1. The sign is +1 when the
 			// intersection lies on MaxPoint's side of MinPoint and -1 otherwise, so points before
 			// MinPoint give values below MinValue on a linear scale.
-			double dX = Math.Sign(Math.Sign(line1.XSlope * line2.XSlope) + Math.Sign(line1.YSlope * line2.YSlope));
+			double dSign = Math.Sign(Math.Sign(line1.XSlope * line2.XSlope) + Math.Sign(line1.YSlope * line2.YSlope));
 
 			double res;
 			double dMinValue = MinValue.Value;
@@ -456,19 +456,19 @@ namespace Obvolin
 				// The fraction of the length is applied in log space. For example, with min 1, max
 				// 1000 and the intersection two thirds along, the result is 10^(2/3 * 3 + 0) =
 				// 100.
-				res = Math.Pow(10, dX * Line.CalculateLength(m_Scaffold.ControlPoint1, ptIntersect) / dLength 
+				res = Math.Pow(10, dSign * Line.CalculateLength(m_Scaffold.ControlPoint1, ptIntersect) / dLength 
 					* (Math.Log10(dMaxValue) - Math.Log10(dMinValue)) + Math.Log10(dMinValue));
 			}
 			else if (m_AxisProperties.Scale == AxisProperties.EScale.LogE) 
 			{
-				res = Math.Exp (dX * Line.CalculateLength (m_Scaffold.ControlPoint1, ptIntersect)	/ dLength
+				res = Math.Exp (dSign * Line.CalculateLength (m_Scaffold.ControlPoint1, ptIntersect)	/ dLength
 					* (Math.Log(dMaxValue) - Math.Log(dMinValue)) + Math.Log(dMinValue));
 			}
 			else
 			{
 				// For example, with min 0, max 50 and the intersection 0.4 along, the result is
 				// 0.4 * 50 + 0 = 20.
-				res = dX * Line.CalculateLength (m_Scaffold.ControlPoint1, ptIntersect)	/ dLength
+				res = dSign * Line.CalculateLength (m_Scaffold.ControlPoint1, ptIntersect)	/ dLength
 					* (dMaxValue - dMinValue) + dMinValue;
 			}
 
