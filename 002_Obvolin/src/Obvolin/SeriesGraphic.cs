@@ -218,8 +218,8 @@ namespace Obvolin
 			DataPoint			DataControlNode = null;
 			// Both searches start at 100, so a point counts only if its hit distance is below
 			// that.
-			float				DamNerDist = 100.0F;
-			float				DamNerDistCon = 100.0F;
+			float				fMinDist = 100.0F;
+			float				fMinControlDist = 100.0F;
 			float				fDistance = 0.0F;
 
 			// Target only matters together with DataControlNode. It follows whichever handle last
@@ -241,12 +241,12 @@ namespace Obvolin
 
 					if (ImageMetrics.HitTest(ptData, ptCursor, ref fDistance))
 					{
-						if (fDistance < DamNerDist)
+						if (fDistance < fMinDist)
 						{
 							// The data point is closer than any other so far, save the hit 
 							// info so a hit can be returned if no closer control points are found.
 							
-							DamNerDist = fDistance;
+							fMinDist = fDistance;
 							DataTargetNode = point.Current;
 						}
 					}
@@ -259,9 +259,9 @@ namespace Obvolin
 						// If this is closer than any other control point so far, then make
 						// this the hit node.
 
-						if (fDistance < DamNerDistCon)
+						if (fDistance < fMinControlDist)
 						{
-							DamNerDistCon = fDistance;
+							fMinControlDist = fDistance;
 							DataControlNode = point.Current;
 							Target = DataPoint.EPoint.FollowingControl;
 						}
@@ -269,9 +269,9 @@ namespace Obvolin
 					
 					if (ImageMetrics.HitTest(ptTrailing, ptCursor, ref fDistance))
 					{
-						if (fDistance < DamNerDistCon)
+						if (fDistance < fMinControlDist)
 						{
-							DamNerDistCon = fDistance;
+							fMinControlDist = fDistance;
 							DataControlNode = point.Current;
 							Target = DataPoint.EPoint.TrailingControl;
 						}
@@ -296,7 +296,7 @@ namespace Obvolin
 			// If the closest node was a control node and the hit distance was less than
 			// any of the other nodes.
 
-			if (DataControlNode != null && DamNerDistCon <= DamNerDist)
+			if (DataControlNode != null && fMinControlDist <= fMinDist)
 			{
 				// A handle beats its data point on a tie (<=). A handle with a zero offset sits
 				// exactly on its point and could otherwise never be picked.
