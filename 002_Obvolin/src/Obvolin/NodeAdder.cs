@@ -45,7 +45,7 @@ namespace Obvolin
 			
 			// If nothing was hit, don't worry about it. If something was, determine if
 			// we can add a node there.
-			if( TopmostResult != null && TopmostResult.Priority == 400 )
+			if( TopmostResult != null && TopmostResult.Priority == HitResult.nPr_Series )
 			{
 				// Only a topmost hit of priority 400 adds a node. A higher-priority hit on top
 				// blocks adding, even when a 400 hit lies beneath it.
@@ -97,7 +97,7 @@ namespace Obvolin
 				HitResult Result = m_UIObjects.HitTest( e.X, e.Y, ref ptTest, ref Behaviour, Metrics );
 				// Mirrors the priority-400 test in MouseDown, but goes through the manager's hit
 				// test from window coordinates.
-				if (Result != null && Result.Priority == 400)
+				if (Result != null && Result.Priority == HitResult.nPr_Series)
 				{
 				m_CurrentCursor = m_AddHitCursor;
 				}

@@ -42,7 +42,7 @@ namespace Obvolin
 			
 			// Only priority 505 or 506 counts as removable. A topmost hit of any other priority
 			// blocks removal, even when a removable node lies beneath it.
-			if( ( TopmostResult != null ) && ( TopmostResult.Priority == 505 || TopmostResult.Priority == 506 ) )
+			if( ( TopmostResult != null ) && ( TopmostResult.Priority == HitResult.nPr_SeriesPoint || TopmostResult.Priority == HitResult.nPr_SeriesControlPoint ) )
 			{
 				HitSeries = (Series)TopmostResult.HitObject;
 				HitInfo = (SeriesHitInfo)TopmostResult.HitObjectInfo;

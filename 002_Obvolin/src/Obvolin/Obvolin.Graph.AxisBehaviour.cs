@@ -38,14 +38,14 @@ namespace Obvolin
 			ptKnownPoint	= ax.MinPoint;
 			if (Math.Abs(ptKnownPoint.X - ptCursor.X) < dHitRange && Math.Abs(ptKnownPoint.Y - ptCursor.Y) < dHitRange)
 			{
-				Result = new HitResult(ax, 510, Axis.EParts.MinKnownPoint, @"Cursors.Node.cur");
+				Result = new HitResult(ax, HitResult.nPr_AxisTick, Axis.EParts.MinKnownPoint, @"Cursors.Node.cur");
 				return true;
 			}
 
 			ptKnownPoint	= ax.MaxPoint;
 			if (Math.Abs(ptKnownPoint.X - ptCursor.X) < dHitRange && Math.Abs(ptKnownPoint.Y - ptCursor.Y) < dHitRange)
 			{
-				Result = new HitResult(ax, 510, Axis.EParts.MaxKnownPoint, @"Cursors.Node.cur");
+				Result = new HitResult(ax, HitResult.nPr_AxisTick, Axis.EParts.MaxKnownPoint, @"Cursors.Node.cur");
 				return true;
 			}
 
@@ -60,7 +60,7 @@ namespace Obvolin
 			double dist = ax.PerpendicularDistance(ptCursor);
 			if (dist <= dHitRange)
 			{
-                Result = new HitResult(ax, 500, Axis.EParts.Line, @"Cursors.Series Move.cur");
+                Result = new HitResult(ax, HitResult.nPr_Axis, Axis.EParts.Line, @"Cursors.Series Move.cur");
 				return true;
 			}
 
