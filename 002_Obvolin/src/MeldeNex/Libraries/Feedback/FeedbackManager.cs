@@ -66,7 +66,7 @@ namespace MeldeNex.Libraries.Feedback
 					bool	bDontAsk		=	false;
 					// Only an int of exactly 1 means don't ask; any other type or value keeps
 					// prompting on.
-					object oTemp			= rkFeedback.GetValue(mc_strDontAskValue, (int)0);
+					object oTemp			= rkFeedback.GetValue(mc_strDontAskValue, 0);
 					if (oTemp is int)
 					{
 						if((int)oTemp == 1)
@@ -76,7 +76,7 @@ namespace MeldeNex.Libraries.Feedback
 					}
 
 					// get the RunCount
-					oTemp = rkFeedback.GetValue(mc_strRunCountValue, (int)0);
+					oTemp = rkFeedback.GetValue(mc_strRunCountValue, 0);
 					int nRunCount = (oTemp is int) ? (int)oTemp : 0;
 					// The count rises and is saved on every call, even when don't ask is set or no
 					// prompt is shown.
