@@ -31,8 +31,7 @@ namespace Obvolin
 			txtFilename.Text = m_ExportInfo.Filename;
 
 			// Initialize the file format
-			ExportInfo.EFormat eFormat = m_ExportInfo.Format;
-			switch (eFormat)
+			switch (m_ExportInfo.Format)
 			{
 			case ExportInfo.EFormat.CSV:
 				radCommaSeparated.Checked = true;
