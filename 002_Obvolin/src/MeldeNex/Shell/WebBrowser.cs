@@ -32,20 +32,20 @@ namespace MeldeNex.Shell
 
 		protected void ShowUrl()
 		{
-			Process pHtmlHelp = new Process();
+			Process pBrowser = new Process();
 			// Mono's shell execute stops when the URL is not itself a program and never reaches its
 			// xdg-open fallback, so on Unix the URL goes to xdg-open, the desktop's default handler.
-			ProcessStartInfo siHelp = Environment.OSVersion.Platform == PlatformID.Unix ? new ProcessStartInfo("xdg-open", "\"" + m_strUrl + "\"") : new ProcessStartInfo(m_strUrl);
-			siHelp.WindowStyle = ProcessWindowStyle.Normal;
+			ProcessStartInfo siBrowser = Environment.OSVersion.Platform == PlatformID.Unix ? new ProcessStartInfo("xdg-open", "\"" + m_strUrl + "\"") : new ProcessStartInfo(m_strUrl);
+			siBrowser.WindowStyle = ProcessWindowStyle.Normal;
 			// The shell opens the URL with its default handler instead of treating it as an
 			// executable path.
-			siHelp.UseShellExecute = true;
-			pHtmlHelp.StartInfo = siHelp;
+			siBrowser.UseShellExecute = true;
+			pBrowser.StartInfo = siBrowser;
 			// This thread has no handler above it, so a shell that cannot open the URL is told
 			// here instead of ending the program.
 			try
 			{
-				pHtmlHelp.Start();
+				pBrowser.Start();
 			}
 			catch (System.ComponentModel.Win32Exception ex)
 			{
@@ -53,7 +53,7 @@ namespace MeldeNex.Shell
 			}
 			finally
 			{
-				pHtmlHelp.Dispose();
+				pBrowser.Dispose();
 			}
 		}
 }
