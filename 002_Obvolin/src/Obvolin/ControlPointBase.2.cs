@@ -1,17 +1,20 @@
+using DrawingHelpers;
+using System;
+
 namespace Obvolin
 {
 	public class ControlPointBase
 	{
-		public enum EType : int
+		#region Type
+		/// <summary>
+		/// The declared order fixes the underlying values at 0, 1 and 2.
+		/// </summary>
+		public enum EType
 		{
-			/// <summary>
-			/// Members are numbered 0, 1 and 2 in the order listed.
-			/// </summary>
-			Symmetrical = 0,
+			Symmetrical,
 			Smooth,
 			Cusp
 		}
-
-    }
-
+		#endregion
+	}
 }

@@ -1,20 +1,17 @@
-using DrawingHelpers;
-using System;
-
 namespace Obvolin
 {
 	public class ControlPointBase
 	{
-		#region Type
-		/// <summary>
-		/// The declared order fixes the underlying values at 0, 1 and 2.
-		/// </summary>
-		public enum EType
+		public enum EType : int
 		{
-			Symmetrical,
+			/// <summary>
+			/// Members are numbered 0, 1 and 2 in the order listed.
+			/// </summary>
+			Symmetrical = 0,
 			Smooth,
 			Cusp
 		}
-		#endregion
-	}
+
+    }
+
 }
