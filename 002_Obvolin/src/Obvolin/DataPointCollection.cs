@@ -45,9 +45,9 @@ namespace Obvolin
     public int Add(Tracing.BezierCurve.DataPoint value)
     {
       value.Notify = m_Notify;
-      int selfValue = List.Add(value);
+      int nAdded = List.Add(value);
       NotifyChange();
-      return selfValue;
+      return nAdded;
     }
 
     public bool Contains(Tracing.BezierCurve.DataPoint value)
