@@ -21,7 +21,7 @@ namespace Obvolin.Tracing.ScatterSeries {
 		private ScatterSeriesBehaviour m_Behaviour;
 
 		public ScatterSeries( Axis.Axis X, Axis.Axis Y )
-			: base( "Scatter", X, Y ) {
+			: base( SeriesFactory.Scatter, X, Y ) {
 
 			m_Points = new List<PointF>();
 			m_rcCahcedBounds = new RectangleF();
@@ -33,7 +33,7 @@ namespace Obvolin.Tracing.ScatterSeries {
         /// </summary>
 		public ScatterSeries( XmlNode xnSeries, Axis.AxisManager Axes )
 			: base( xnSeries, Axes ) {
-			if( !SeriesFactory.CheckType( this, "Scatter" ) ) {
+			if( !SeriesFactory.CheckType( this, SeriesFactory.Scatter ) ) {
 				throw new DocumentParseException( "Series type missmatch" );
 			}
 			m_Behaviour = new ScatterSeriesBehaviour( this );
