@@ -125,9 +125,7 @@ namespace Obvolin.Tracing.GeneralEditor
                     }
                     else
                     {
-                        RectangleF	r3 = RectangleF.Union(rFrame, rFrame2);
-
-                        Metrics.Invalidate(r3, true);
+                        Metrics.Invalidate(RectangleF.Union(rFrame, rFrame2), true);
                     }
                 }
                 this.m_Node.GetCursor(ref NewCursor);

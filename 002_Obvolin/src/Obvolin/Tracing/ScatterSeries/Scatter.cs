@@ -173,9 +173,8 @@ namespace Obvolin.Tracing.ScatterSeries {
 			if( Visibility == EVisibility.Hidden ) {
 				return;
 			}
-			Graphics gr = dc;
 			Matrix mx = new Matrix( Metrics.CurrentView, Metrics.GetTargetWindow() );
-			gr.ResetTransform();
+			dc.ResetTransform();
 			SizeF szfMarker = Metrics.MarkerSizeDisplay;
 			PointF[] afPoints = new PointF[1];
 
