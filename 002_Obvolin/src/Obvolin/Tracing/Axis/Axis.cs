@@ -566,7 +566,7 @@ namespace Obvolin.Tracing.Axis
 
 		public IBehaviour GetBehaviour() 
 		{
-			return (IBehaviour)m_Behaviour;
+			return m_Behaviour;
 		}
 		
 		public void Draw(Graphics dc, ImageMetrics Metrics, DisplayOptions Options, bool bDetail)
