@@ -179,12 +179,12 @@ namespace Obvolin.Tracing.BezierCurve
 
 			RectangleF rcCurveBounds = CurvePath.GetBounds();
 			// The bounds take in the hit tolerance below, so a level or upright curve can be hit.
-			rcCurveBounds.Inflate(1.5f, 1.5f);
+			rcCurveBounds.Inflate(c_nHitProximity / 2.0f, c_nHitProximity / 2.0f);
 			if (rcCurveBounds.Contains(ptCursor))
 			{
 				// The curve counts as hit within a pen 3 units wide in image coordinates, about
 				// 1.5 units either side of the outline.
-				using (Pen penHit = new Pen(Color.Black, 3.0f))
+				using (Pen penHit = new Pen(Color.Black, c_nHitProximity))
 				if (CurvePath.IsOutlineVisible(ptCursor, penHit))
 					return new BezierHitInfo(BezierHitInfo.EHit.Curve);
 			}
