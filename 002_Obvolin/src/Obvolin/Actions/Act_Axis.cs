@@ -239,18 +239,18 @@ namespace Obvolin.Actions
       m_NewProperties.Label = m_OldProperties.Label;
 
       // Initialise the scaffold lines
-      double oldLength = axSource.Scaffold.CalculateLength();
-      double newLength = axDestination.Scaffold.CalculateLength();
+      double dSourceLength = axSource.Scaffold.CalculateLength();
+      double dDestinationLength = axDestination.Scaffold.CalculateLength();
       // A zero length is treated as 1 so the ratio never divides by zero. A zero-length
       // destination keeps ControlPoint2 on ControlPoint1. A zero-length source makes the
       // destination one unit long.
-      if(oldLength == 0)
+      if(dSourceLength == 0)
       {
-        oldLength = 1;
+        dSourceLength = 1;
       }
-      if(newLength == 0)
+      if(dDestinationLength == 0)
       {
-        newLength = 1;
+        dDestinationLength = 1;
       }
 
       // Both scaffolds start as copies of the destination, and only the new one's ControlPoint2 is
@@ -260,12 +260,12 @@ namespace Obvolin.Actions
 
       PointF ptNewCP2 = m_NewScaffold.ControlPoint2;
 
-      // Rescales the vector from ControlPoint1 to ControlPoint2 by oldLength/newLength. This keeps
+      // Rescales the vector from ControlPoint1 to ControlPoint2 by dSourceLength/dDestinationLength. This keeps
       // ControlPoint1 and the direction but takes the source's length. A source of length 10 and a
       // destination from (0,0) to (3,4), length 5, give a new ControlPoint2 of (6,8).
-      PointF ptConverted = new PointF((float)(((ptNewCP2.X - m_NewScaffold.ControlPoint1.X)*oldLength/newLength) + 
+      PointF ptConverted = new PointF((float)(((ptNewCP2.X - m_NewScaffold.ControlPoint1.X)*dSourceLength/dDestinationLength) + 
         m_NewScaffold.ControlPoint1.X), (float)(((m_NewScaffold.ControlPoint2.Y - m_NewScaffold.ControlPoint1.Y)*
-        oldLength/newLength) + m_NewScaffold.ControlPoint1.Y));
+        dSourceLength/dDestinationLength) + m_NewScaffold.ControlPoint1.Y));
 
       m_NewScaffold.ControlPoint2 = ptConverted;
 
