@@ -16,7 +16,7 @@ namespace Obvolin.Tracing.ScatterSeries {
 	public class ScatterSeries : Series, IChangeNotify {
 		private List<PointF> m_Points;
 
-		private RectangleF m_rcCahcedBounds;
+		private RectangleF m_rcCachedBounds;
 
 		private ScatterSeriesBehaviour m_Behaviour;
 
@@ -24,7 +24,7 @@ namespace Obvolin.Tracing.ScatterSeries {
 			: base( SeriesFactory.Scatter, X, Y ) {
 
 			m_Points = new List<PointF>();
-			m_rcCahcedBounds = new RectangleF();
+			m_rcCachedBounds = new RectangleF();
 			m_Behaviour = new ScatterSeriesBehaviour( this );
 		}
 
@@ -126,14 +126,14 @@ namespace Obvolin.Tracing.ScatterSeries {
 							ptMax.Y = ptValue.Y;
 						}
 					}
-					m_rcCahcedBounds =
+					m_rcCachedBounds =
 						new RectangleF( ptMin.X, ptMin.Y, ptMax.X - ptMin.X, ptMax.Y - ptMin.Y );
 				} else {
-					m_rcCahcedBounds = new RectangleF();
+					m_rcCachedBounds = new RectangleF();
 				}
 				m_bDirty = false;
 			}
-			return m_rcCahcedBounds;
+			return m_rcCachedBounds;
 		}
 		#endregion
 
