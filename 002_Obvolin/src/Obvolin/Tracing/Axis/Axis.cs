@@ -33,16 +33,16 @@ namespace Obvolin.Tracing.Axis
 		
 		public override string ToString()
 		{
-			StringBuilder e=new StringBuilder();
+			StringBuilder sb=new StringBuilder();
 
-			e.AppendFormat("Axis {{ Id: {0}\n", m_nId);
-			e.Append(m_AxisProperties);
-			e.Append(m_Scaffold); 
-			e.AppendFormat("Type: {0}, Locked: {1}, Selection: {2}, Active: {3}, Tracking: {4}\n",
+			sb.AppendFormat("Axis {{ Id: {0}\n", m_nId);
+			sb.Append(m_AxisProperties);
+			sb.Append(m_Scaffold); 
+			sb.AppendFormat("Type: {0}, Locked: {1}, Selection: {2}, Active: {3}, Tracking: {4}\n",
 				AxisType,s_bLocked,m_SelectionState,m_bActive,m_bTracking);
-			e.AppendLine("}");
+			sb.AppendLine("}");
 
-			return e.ToString();
+			return sb.ToString();
 		}
 
 		private Axis(Axis.EAxis AxisType)
