@@ -193,7 +193,7 @@ namespace Obvolin.Tracing.BezierCurve
 		}
 
 		#endregion
-		#region IViewSeriesBehaviour Members
+		#region IBehaviour Members
 
 		/// <summary>
 		/// Handle the mouse down event
