@@ -16,15 +16,15 @@ namespace Obvolin.Tracing.ScatterSeries {
 	public class ScatterSeries : Series, IChangeNotify {
 		private List<PointF> m_Points;
 
-		private RectangleF m_rcCahcedBounds;
+		private RectangleF m_rcCachedBounds;
 
 		private ScatterSeriesBehaviour m_Behaviour;
 
 		public ScatterSeries( Axis.Axis X, Axis.Axis Y )
-			: base( "Scatter", X, Y ) {
+			: base( SeriesFactory.Scatter, X, Y ) {
 
 			m_Points = new List<PointF>();
-			m_rcCahcedBounds = new RectangleF();
+			m_rcCachedBounds = new RectangleF();
 			m_Behaviour = new ScatterSeriesBehaviour( this );
 		}
 
@@ -33,7 +33,7 @@ namespace Obvolin.Tracing.ScatterSeries {
         /// </summary>
 		public ScatterSeries( XmlNode xnSeries, Axis.AxisManager Axes )
 			: base( xnSeries, Axes ) {
-			if( !SeriesFactory.CheckType( this, "Scatter" ) ) {
+			if( !SeriesFactory.CheckType( this, SeriesFactory.Scatter ) ) {
 				throw new DocumentParseException( "Series type missmatch" );
 			}
 			m_Behaviour = new ScatterSeriesBehaviour( this );
@@ -126,14 +126,14 @@ namespace Obvolin.Tracing.ScatterSeries {
 							ptMax.Y = ptValue.Y;
 						}
 					}
-					m_rcCahcedBounds =
+					m_rcCachedBounds =
 						new RectangleF( ptMin.X, ptMin.Y, ptMax.X - ptMin.X, ptMax.Y - ptMin.Y );
 				} else {
-					m_rcCahcedBounds = new RectangleF();
+					m_rcCachedBounds = new RectangleF();
 				}
 				m_bDirty = false;
 			}
-			return m_rcCahcedBounds;
+			return m_rcCachedBounds;
 		}
 		#endregion
 
@@ -173,9 +173,8 @@ namespace Obvolin.Tracing.ScatterSeries {
 			if( Visibility == EVisibility.Hidden ) {
 				return;
 			}
-			Graphics gr = dc;
 			Matrix mx = new Matrix( Metrics.CurrentView, Metrics.GetTargetWindow() );
-			gr.ResetTransform();
+			dc.ResetTransform();
 			SizeF szfMarker = Metrics.MarkerSizeDisplay;
 			PointF[] afPoints = new PointF[1];
 
