@@ -576,15 +576,15 @@ namespace Obvolin.Tracing.Axis
 			float fPenWidth = axLocal.Active ? 3 : 1;
 			Pen pen=new Pen(axLocal.Color, fPenWidth);
 			using (pen) {
-			Matrix mchc=new Matrix(Metrics.CurrentView, Metrics.GetTargetWindow());
-			using (mchc) {
+			Matrix mx=new Matrix(Metrics.CurrentView, Metrics.GetTargetWindow());
+			using (mx) {
 
 			PointF [] ppt=new PointF[2];
 			ppt[0]=axLocal.Scaffold.ControlPoint1;
 			ppt[1]=axLocal.Scaffold.ControlPoint2;
-			mchc.TransformPoints(ppt);
+			mx.TransformPoints(ppt);
 
-			// Points were already mapped to device coordinates through mchc, so the Graphics
+			// Points were already mapped to device coordinates through mx, so the Graphics
 			// transform must be identity here.
 			dc.ResetTransform();
 
@@ -627,7 +627,7 @@ namespace Obvolin.Tracing.Axis
 					}
 					ppt[0]=tick.ControlPoint1;
 					ppt[1]=tick.ControlPoint2;
-					mchc.TransformPoints(ppt);
+					mx.TransformPoints(ppt);
 					dc.DrawLine(pen, ppt[0],ppt[1]);
 
 					try {
@@ -643,7 +643,7 @@ namespace Obvolin.Tracing.Axis
 					}
 					ppt[0]=tick.ControlPoint1;
 					ppt[1]=tick.ControlPoint2;
-					mchc.TransformPoints(ppt);
+					mx.TransformPoints(ppt);
 
 					dc.DrawLine(pen, ppt[0],ppt[1]);
 				}
@@ -711,7 +711,7 @@ namespace Obvolin.Tracing.Axis
 
 					ppt[0]=temp.ControlPoint1;
 					ppt[1]=temp.ControlPoint2;
-					mchc.TransformPoints(ppt);
+					mx.TransformPoints(ppt);
 
 					ptTickMin=Line.Offset(ppt[0], ppt[1], 0.5 + fTick/4.0/dLength );
 					ptTickMax=Line.Offset(ppt[0], ppt[1], 0.5 + fTick*2.0/dLength );
@@ -733,7 +733,7 @@ namespace Obvolin.Tracing.Axis
 					}
 					ppt[0]=temp.ControlPoint1;
 					ppt[1]=temp.ControlPoint2;
-					mchc.TransformPoints(ppt);
+					mx.TransformPoints(ppt);
 					ptTickMin=Line.Offset(ppt[0], ppt[1], 0.5 + fTick/4.0/dLength );
 					ptTickMax=Line.Offset(ppt[0], ppt[1], 0.5 + fTick*2.0/dLength );
 					dc.DrawLine(pen,ptTickMin,ptTickMax);
@@ -800,8 +800,8 @@ namespace Obvolin.Tracing.Axis
 				Brush br = new SolidBrush(axLocal.Color);
 				using (br) {
 
-				Pen locker=new Pen(axLocal.Color, fPenWidth);
-				using (locker) {
+				Pen penLock=new Pen(axLocal.Color, fPenWidth);
+				using (penLock) {
 
 				// move to about the center and rotate the axis to be horizontal
 				dc.TranslateTransform(ptCenter.X, ptCenter.Y);
@@ -827,7 +827,7 @@ namespace Obvolin.Tracing.Axis
 				RectangleF rLock = new RectangleF(
 					rFill.Left+rFill.Width/2.0f-0.4f*fTick, fYOffset-0.4f*fTick, 0.8f*fTick, 0.8f*fTick);
 				dc.FillRectangle(br, rFill);
-				dc.DrawEllipse(locker, rLock);
+				dc.DrawEllipse(penLock, rLock);
 
 				rFill = new RectangleF(
 					(float)(dLength/2.0 - fTick*2.0f), fYOffset, fTick, fTick);
@@ -835,7 +835,7 @@ namespace Obvolin.Tracing.Axis
 				rLock = new RectangleF(
 					rFill.Left+rFill.Width/2.0f-0.4f*fTick, fYOffset-0.4f*fTick, 0.8f*fTick, 0.8f*fTick);
 				dc.FillRectangle(br, rFill);
-				dc.DrawEllipse(locker, rLock);
+				dc.DrawEllipse(penLock, rLock);
                 
 				dc.ResetTransform();
 
