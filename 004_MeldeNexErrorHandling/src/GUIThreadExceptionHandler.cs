@@ -31,8 +31,8 @@ namespace MeldeNex.ErrorHandling
 		public GUIThreadExceptionHandler()
 		{
 			#region Create and Configure ErrorLog
-				string strLogFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), string.Format("{0}\\log.txt", Application.ProductName));
-				m_ErrorLog = (FileLogger) Logger.CreateFileLogger(strLogFolder);
+				string strLogFilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), string.Format("{0}\\log.txt", Application.ProductName));
+				m_ErrorLog = (FileLogger) Logger.CreateFileLogger(strLogFilePath);
 				m_ErrorLog.AutoFlushInterval = 10000;
 				m_ErrorLog.IsBufferingEnabled = true;
 				m_ErrorLog.IsExceptionAutoFlushEnabled = true;
