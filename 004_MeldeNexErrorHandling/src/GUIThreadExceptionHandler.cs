@@ -8,8 +8,6 @@ using System.Xml;
 using NSpring.Logging;
 using NSpring.Logging.Loggers;
 
-using MeldeNex.ErrorHandling;
-
 namespace MeldeNex.ErrorHandling
 {
 	public class GUIThreadExceptionHandler : IDisposable
