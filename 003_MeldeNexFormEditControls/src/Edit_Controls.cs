@@ -238,9 +238,9 @@ namespace MeldeNex.Form.EditControls
       {
         // Each of these lines keeps success only when its flag is set or the parsed value is not
         // that special value. With AllowNaN unset, a NaN result turns into a failure.
-        bOk &= ((int)NumberStyles.AllowNaN & (int)Style) == (int)NumberStyles.AllowNaN || !double.IsNaN( dValue );
-        bOk &= ((int)NumberStyles.AllowPInf & (int)Style) == (int)NumberStyles.AllowPInf || !double.IsPositiveInfinity(dValue);
-        bOk &= ((int)NumberStyles.AllowNInf & (int)Style) == (int)NumberStyles.AllowNInf || !double.IsNegativeInfinity(dValue);
+        bOk &= (Style & NumberStyles.AllowNaN) == NumberStyles.AllowNaN || !double.IsNaN( dValue );
+        bOk &= (Style & NumberStyles.AllowPInf) == NumberStyles.AllowPInf || !double.IsPositiveInfinity(dValue);
+        bOk &= (Style & NumberStyles.AllowNInf) == NumberStyles.AllowNInf || !double.IsNegativeInfinity(dValue);
       }
       
       return bOk;
