@@ -156,14 +156,14 @@ namespace MeldeNex.Setup.AutoUpdater
 
 		public void RemindUpdate(int nDays)
 		{
-			DateTime dtNow=CalculateNextUpdate(nDays);
-			SetNextUpdate(dtNow);
+			DateTime dtNextUpdate=CalculateNextUpdate(nDays);
+			SetNextUpdate(dtNextUpdate);
 		}
 
 		public void ScheduleNextUpdate()
 		{
-			DateTime dtNow=CalculateNextUpdate(m_nUpdateInterval);
-			SetNextUpdate(dtNow);
+			DateTime dtNextUpdate=CalculateNextUpdate(m_nUpdateInterval);
+			SetNextUpdate(dtNextUpdate);
 		}
 
 		public long Components
