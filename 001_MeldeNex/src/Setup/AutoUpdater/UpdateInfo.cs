@@ -244,8 +244,7 @@ namespace MeldeNex.Setup.AutoUpdater
 
 		private DateTime CalculateNextUpdate(int nDays)
 		{
-			DateTime dtNow=DateTime.Today+new TimeSpan(nDays,0,0,0);
-			return dtNow;
+			return DateTime.Today+new TimeSpan(nDays,0,0,0);
 		}
 
 		private void OnApplicationExit(object sender,EventArgs e)
