@@ -81,13 +81,13 @@ namespace MeldeNex.Setup.AutoUpdater
 					m_lComponents|=nComp&0xFFFFFFFF;
 
 					int nInterval=(int)keyComps.GetValue("Interval",7);
-					object During=keyComps.GetValue("Next",DateTime.MinValue);
-					if(During!=null)
+					object objNext=keyComps.GetValue("Next",DateTime.MinValue);
+					if(objNext!=null)
 					{
 						try
 						{
                             long iTime = 0;
-							iTime=long.Parse(During.ToString());
+							iTime=long.Parse(objNext.ToString());
 							m_dtNextUpdate=DateTime.FromFileTimeUtc(iTime);
 						}
 						catch(ArgumentOutOfRangeException)
