@@ -57,7 +57,7 @@ namespace MeldeNex.Setup.AutoUpdater
 		/// <exception cref="MeldeNex.Setup.AutoUpdater.UpdateManifestException">If a valid PAD file could not be found or parsed.</exception>
 		/// <exception cref="ArgumentNullException">If strAppPath or strPadFilename is null.</exception>
 		/// <exception cref="ArgumentException">If strPadFilename or strAppPath are invalid.</exception>
-		public bool CheckForUpdates(string strAppPath, string strPadPath)
+		public bool CheckForUpdates(string strAppPath, string strPadFilename)
 		{
 			// Quick idiot-checks on input
 			if (strAppPath == null)
@@ -66,7 +66,7 @@ namespace MeldeNex.Setup.AutoUpdater
 					"MeldeNex.Setup.AutoUpdater.ApplicationUpdateManager.CheckForUpdates",
 					"strAppPath");
 			}
-			if (strPadPath == null)
+			if (strPadFilename == null)
 			{
 				throw new ArgumentNullException(
 					"MeldeNex.Setup.AutoUpdater.ApplicationUpdateManager.CheckForUpdates",
@@ -78,7 +78,7 @@ namespace MeldeNex.Setup.AutoUpdater
 					"(MeldeNex.Setup.AutoUpdater.ApplicationUpdateManager.CheckForUpdates)",
 					"strAppPath");
 			}
-			if (strPadPath.IndexOfAny(Path.GetInvalidPathChars()) >= 0)
+			if (strPadFilename.IndexOfAny(Path.GetInvalidPathChars()) >= 0)
 			{
 				throw new ArgumentException("Pad filename is invalid " +
 					"(MeldeNex.Setup.AutoUpdater.ApplicationUpdateManager.CheckForUpdates)",
@@ -88,7 +88,7 @@ namespace MeldeNex.Setup.AutoUpdater
 			// Open user's local manifest
 			try
 			{
-				string strLocalPad = Path.Combine(strAppPath, strPadPath);
+				string strLocalPad = Path.Combine(strAppPath, strPadFilename);
 				if (!File.Exists(strLocalPad))
 				{
 					m_Log.Fatal(string.Format("Local manifest does not exist ({0})", strLocalPad));
