@@ -86,8 +86,7 @@ namespace MeldeNex.Setup.AutoUpdater
 					{
 						try
 						{
-                            long iTime = 0;
-							iTime=long.Parse(objNext.ToString());
+							long iTime=long.Parse(objNext.ToString());
 							m_dtNextUpdate=DateTime.FromFileTimeUtc(iTime);
 						}
 						catch(ArgumentOutOfRangeException)
