@@ -8,8 +8,6 @@ using System.Xml;
 using NSpring.Logging;
 using NSpring.Logging.Loggers;
 
-using MeldeNex.ErrorHandling;
-
 namespace MeldeNex.ErrorHandling
 {
 	public class GUIThreadExceptionHandler : IDisposable
@@ -31,8 +29,8 @@ namespace MeldeNex.ErrorHandling
 		public GUIThreadExceptionHandler()
 		{
 			#region Create and Configure ErrorLog
-				string strLogFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), string.Format("{0}\\log.txt", Application.ProductName));
-				m_ErrorLog = (FileLogger) Logger.CreateFileLogger(strLogFolder);
+				string strLogFilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), string.Format("{0}\\log.txt", Application.ProductName));
+				m_ErrorLog = (FileLogger) Logger.CreateFileLogger(strLogFilePath);
 				m_ErrorLog.AutoFlushInterval = 10000;
 				m_ErrorLog.IsBufferingEnabled = true;
 				m_ErrorLog.IsExceptionAutoFlushEnabled = true;

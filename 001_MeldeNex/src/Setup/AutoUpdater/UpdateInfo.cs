@@ -81,13 +81,12 @@ namespace MeldeNex.Setup.AutoUpdater
 					m_lComponents|=nComp&0xFFFFFFFF;
 
 					int nInterval=(int)keyComps.GetValue("Interval",7);
-					object During=keyComps.GetValue("Next",DateTime.MinValue);
-					if(During!=null)
+					object objNext=keyComps.GetValue("Next",DateTime.MinValue);
+					if(objNext!=null)
 					{
 						try
 						{
-                            long iTime = 0;
-							iTime=long.Parse(During.ToString());
+							long iTime=long.Parse(objNext.ToString());
 							m_dtNextUpdate=DateTime.FromFileTimeUtc(iTime);
 						}
 						catch(ArgumentOutOfRangeException)
@@ -156,14 +155,14 @@ namespace MeldeNex.Setup.AutoUpdater
 
 		public void RemindUpdate(int nDays)
 		{
-			DateTime dtNow=CalculateNextUpdate(nDays);
-			SetNextUpdate(dtNow);
+			DateTime dtNextUpdate=CalculateNextUpdate(nDays);
+			SetNextUpdate(dtNextUpdate);
 		}
 
 		public void ScheduleNextUpdate()
 		{
-			DateTime dtNow=CalculateNextUpdate(m_nUpdateInterval);
-			SetNextUpdate(dtNow);
+			DateTime dtNextUpdate=CalculateNextUpdate(m_nUpdateInterval);
+			SetNextUpdate(dtNextUpdate);
 		}
 
 		public long Components
@@ -244,8 +243,7 @@ namespace MeldeNex.Setup.AutoUpdater
 
 		private DateTime CalculateNextUpdate(int nDays)
 		{
-			DateTime dtNow=DateTime.Today+new TimeSpan(nDays,0,0,0);
-			return dtNow;
+			return DateTime.Today+new TimeSpan(nDays,0,0,0);
 		}
 
 		private void OnApplicationExit(object sender,EventArgs e)
