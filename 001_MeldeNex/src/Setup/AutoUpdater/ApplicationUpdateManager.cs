@@ -232,11 +232,11 @@ namespace MeldeNex.Setup.AutoUpdater
 		/// <param name="strSourceFilename">Name of the file to execute.</param>
 		/// <returns>true if the file was found.</returns>
 		/// <exception cref="System.ComponentModel.Win32Exception"/>
-		public static bool InstallMSI(string strSource)
+		public static bool InstallMSI(string strSourceFilename)
 		{
-			if (!File.Exists(strSource))
+			if (!File.Exists(strSourceFilename))
 			{
-				string strErr = string.Format("Unable to start the update because the setup file '{0}' could not be found", strSource);
+				string strErr = string.Format("Unable to start the update because the setup file '{0}' could not be found", strSourceFilename);
 				MessageBox.Show(strErr);
 				return false;
 			}
@@ -251,7 +251,7 @@ namespace MeldeNex.Setup.AutoUpdater
 				return false;
 			}
 
-			string strArgs = string.Format("/i \"{0}\" TARGETDIR=\"{1}\"", strSource,
+			string strArgs = string.Format("/i \"{0}\" TARGETDIR=\"{1}\"", strSourceFilename,
 				AppDomain.CurrentDomain.BaseDirectory);
 			Process p = new Process();
 			ProcessStartInfo psi = new ProcessStartInfo(strExecutable, strArgs);
@@ -266,11 +266,11 @@ namespace MeldeNex.Setup.AutoUpdater
 		/// </summary>
 		/// <param name="strSourceFilename">Name of the file to execute.</param>
 		/// <returns>true if the file was found and executed succesfully.</returns>
-		public static bool InstallEXE(string strSource)
+		public static bool InstallEXE(string strSourceFilename)
 		{
-			if (!File.Exists(strSource))
+			if (!File.Exists(strSourceFilename))
 			{
-				string strErr = string.Format("Unable to start the update because the setup file '{0}' could not be found", strSource);
+				string strErr = string.Format("Unable to start the update because the setup file '{0}' could not be found", strSourceFilename);
 				MessageBox.Show(strErr);
 				return false;
 			}
@@ -278,7 +278,7 @@ namespace MeldeNex.Setup.AutoUpdater
 			try
 			{
 				Process p = new Process();
-				ProcessStartInfo psi = new ProcessStartInfo(strSource);
+				ProcessStartInfo psi = new ProcessStartInfo(strSourceFilename);
 				p.StartInfo = psi;
 				p.Start();
 			}
