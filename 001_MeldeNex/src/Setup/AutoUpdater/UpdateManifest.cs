@@ -183,7 +183,7 @@ namespace MeldeNex.Setup.AutoUpdater
 		/// </summary>
 		/// <param name="strDestination">The path to store the downloaded file</param>
 		/// <param name="CallbackControl">The control to use to callback into the UI thread. This needs to be a Control which is the parent window of the current UI.</param>
-		/// <param name="Callbacks">Instance of IDownloadCallbacks</param>
+		/// <param name="Callbacks">Instance of IMultisourceDownloadCallbacks</param>
 		/// <returns>An IAbortableOperation instance with which can be used to track state or abort the update.</returns>
 		public IAbortableOperation BeginUpdateDownload(string strDestination, Control CallbackControl, 
 			IMultisourceDownloadCallbacks Callbacks)
