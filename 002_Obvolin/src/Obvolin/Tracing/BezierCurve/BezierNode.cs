@@ -31,8 +31,8 @@ namespace Obvolin.Tracing.BezierCurve
 		/// </summary>
 		public bool SetPosition(PointF pt)
 		{
-			SizeF	szBias	=	new SizeF(pt.X - m_ptLast.X,pt.Y - m_ptLast.Y);
-			m_Series.Offset(szBias);
+			SizeF	szMovement	=	new SizeF(pt.X - m_ptLast.X,pt.Y - m_ptLast.Y);
+			m_Series.Offset(szMovement);
 
 			m_ptLast	=	pt;
 
