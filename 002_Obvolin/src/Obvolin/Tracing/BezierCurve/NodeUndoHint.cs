@@ -10,9 +10,9 @@ namespace Obvolin.Tracing.BezierCurve
         private int m_nPosition;
         private DataPoint m_Node;
 
-        public NodeUndoHint(SeriesSegment s, int nPosition, DataPoint Node)
+        public NodeUndoHint(SeriesSegment Segment, int nPosition, DataPoint Node)
         {
-            m_Segment = s;
+            m_Segment = Segment;
             m_nPosition = nPosition;
             m_Node = Node;
         }
