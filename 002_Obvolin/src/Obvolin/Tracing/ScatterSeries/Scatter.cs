@@ -137,7 +137,7 @@ namespace Obvolin.Tracing.ScatterSeries {
 		}
 		#endregion
 
-		#region IDrawable Members
+		#region Point editing
 		internal void Add( PointF ptNew ) {
 			m_Points.Add( ptNew );
 			MarkDirty();
