@@ -36,9 +36,9 @@ namespace Obvolin
 			RegistryKey key = keyParent.OpenSubKey( "Display options" );
 			if (key != null)
 			{
-				int i;
-				i = (int)key.GetValue( "Show extracted data", 0 );
-				m_bShowExtractedData = ( i == 1 );
+				int nShowExtractedData;
+				nShowExtractedData = (int)key.GetValue( "Show extracted data", 0 );
+				m_bShowExtractedData = ( nShowExtractedData == 1 );
 				try
 				{
 					string strDetailZoomTry = (string)key.GetValue( "Detail zoom", "1" );
