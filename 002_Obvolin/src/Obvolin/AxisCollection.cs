@@ -86,12 +86,12 @@ public class AxisCollection : CollectionBase, IBindingList
 
 	public int Add(Axis value)
 	{
-		int val = List.Add(value);
+		int idx = List.Add(value);
 		OnListChanged(new ListChangedEventArgs(
-			ListChangedType.ItemAdded, val, 0));
+			ListChangedType.ItemAdded, idx, 0));
 			// Label changes are reported only for axes added through Add or Insert.
 			AttachEvents(value);
-		return val;
+		return idx;
 	}
 
 	public bool Contains(Axis value)  
@@ -108,14 +108,14 @@ public class AxisCollection : CollectionBase, IBindingList
 	{
 		// The index is taken before removal because ItemDeleted must carry the old position.
 		// Nothing is raised when the axis was not in the list.
-		int val = IndexOf(value);
+		int idx = IndexOf(value);
 		List.Remove(value);
-		if (val != -1)
+		if (idx != -1)
 		{
 			value.LabelChanged -= new Axis.LabelChangedDelegate(
 							OnAxisLabelChanged);
 			OnListChanged(new ListChangedEventArgs(
-				ListChangedType.ItemDeleted, val, 0));
+				ListChangedType.ItemDeleted, idx, 0));
 		}
 	}
 	
