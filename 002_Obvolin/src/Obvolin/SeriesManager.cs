@@ -257,7 +257,7 @@ namespace Obvolin
 
     #endregion
 
-    #region IEnumerator Members
+    #region IEnumerable<Series> Members
 
     public IEnumerator<Series> GetEnumerator()
     {
